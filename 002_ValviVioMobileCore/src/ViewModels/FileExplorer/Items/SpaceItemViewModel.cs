@@ -1,0 +1,19 @@
+using ValviVio.Mobile.Core.Helpers;
+using ValviVio.Mobile.Core.ViewModels.MyFormulas;
+using ValviVio.Mobile.Services.Models;
+using ValviVio.Mobile.Services.Services;
+using System.IO;
+
+namespace ValviVio.Mobile.Core.ViewModels.FileExplorer.Items
+{
+    /// <summary>
+    /// Space row; only the glyph differs from other folder rows.
+    /// </summary>
+    public class SpaceItemViewModel : FileExplorerFolderViewModel
+    {
+        public SpaceItemViewModel(FileExplorerViewModel viewModel, DirectoryInfo directory) : base(viewModel, directory)
+        {
+            SitePic = FormattedText.ImageWithText(25, '\ue938', "calberixV1", 0, string.Empty);
+        }
+    }
+}

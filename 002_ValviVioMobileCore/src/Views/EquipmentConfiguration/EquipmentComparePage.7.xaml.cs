@@ -1,0 +1,76 @@
+using ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration;
+using NS.Common.Xamarin.Forms.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class EquipmentComparePage : ContentPage {
+
+        /// <summary>
+        /// InitializeComponent must run first so the page's Resources are loaded before the
+        /// template looks up styles in them.
+        /// </summary>
+        public EquipmentComparePage() {
+            InitializeComponent();
+
+            // The template factory runs once per cell the list creates, so every lookup below is
+            // repeated for each row and each row gets its own grid and labels.
+            DisabledParameterDataTemplate = new DataTemplate(() => new ViewCell {
+                AutomationId = "EquipmentConfigurationComparePage_DisabledParamterCell",
+                View = new Grid {
+                    Style = (Style)FindResource("ParameterGridStyle"),
+                    Padding = new Thickness(10, 0, 10, 0),
+                    ColumnDefinitions = {
+                        new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
+                    },
+                    Children = {
+                        {
+                            new Label {
+                                AutomationId = "EquipmentConfigurationComparePage_DisabledParameterTitleLabel",
+                                Style = (Style)FindResource("ParameterTitleStyle"),
+                                TextColor = (Color)FindResource("TextMenu")
+                            }.AddBinding(Label.TextProperty, nameof(ParameterViewModel.Title)),
+                            0, 0
+                        },
+                        {
+                            new Label {
+                                // The current value is bound to FormattedText rather than Text,
+                                // unlike the title and the compared value, so the bound Value has
+                                // to convert to formatted text.
+                                AutomationId = "EquipmentConfigurationComparePage_DisabledParameterValueLabel",
+                                Style = (Style)FindResource("ParameterValueStyle"),
+                                TextColor = (Color)FindResource("TextMenu")
+                            }.AddBinding(Label.FormattedTextProperty, nameof(ParameterViewModel.Value)),
+                            1, 0
+                        },
+                        {
+                            new Label {
+                                // This column shows the value of the configuration being compared
+                                // against.
+                                AutomationId = "EquipmentConfigurationComparePage_ParameterCompareValueLabel",
+                                Style = (Style)FindResource("ParameterValueStyle"),
+                                TextColor = (Color)FindResource("TextMenu")
+                            }.AddBinding(Label.TextProperty, nameof(ParameterViewModel.ComparedValue)),
+                            2, 0
+                        }
+                    }
+                }.AddBinding(Label.BackgroundColorProperty, nameof(ParameterViewModel.AreValuesDifferent), 
+                             converter: (IValueConverter)FindResource("BooleanToCellColorConverter"))
+            });
+        }
+
+        /// <summary>
+        /// Looks up a style, color or converter by key, checking the page's own resources first and
+        /// falling back to the application's resources. The fallback uses the dictionary indexer,
+        /// so a key missing from both places throws instead of returning null.
+        /// </summary>
+        private object FindResource(string key) {
+            if (Resources != null && Resources.TryGetValue(key, out var value))
+                return value;
+            return Application.Current.Resources[key];
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace ValviVio.Mobile.Services.Enums.Frames
+{
+    /// <summary>
+    /// Identifies the application a frame belongs to.
+    /// </summary>
+    public enum ApplicationKey : byte
+    {
+        Systeme = 1,
+        IrNitoo = 2,
+        IrNitooStd = 3,
+        IrCP = 4,
+        Nfc = 5,
+        Battery = 6,
+        Luminosity = 7
+    }
+}

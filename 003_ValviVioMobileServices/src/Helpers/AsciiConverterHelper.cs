@@ -1,0 +1,26 @@
+using System.Text;
+
+namespace ValviVio.Mobile.Services.Helpers
+{
+    /// <summary>
+    /// Uses code page 437 so that every byte maps to a character and back, unlike 7-bit ASCII.
+    /// </summary>
+    public static class AsciiConverterHelper
+    {
+        public static string ASCII8ToString(byte[] aSCIIData)
+        {
+            // On .NET Core based runtimes, code page 437 needs a registered encoding provider or
+            // GetEncoding throws.
+            Encoding encoder = Encoding.GetEncoding("437");
+
+            return encoder.GetString(aSCIIData);
+        }
+
+        public static byte[] StringToASCII8(string str)
+        {
+            Encoding encoder = Encoding.GetEncoding("437");
+
+            return encoder.GetBytes(str);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValviVio.Mobile.Services.Services
+{
+    public interface IResourceService
+    {
+        string GetTranslationFromKey(string key);
+    }
+}

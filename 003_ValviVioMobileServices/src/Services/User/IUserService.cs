@@ -1,0 +1,7 @@
+namespace ValviVio.Mobile.Services.Services.User
+{
+    public interface IUserService
+    {
+        bool IsExpert { get; set; }
+    }
+}
