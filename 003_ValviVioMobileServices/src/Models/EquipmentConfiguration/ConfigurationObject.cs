@@ -1,5 +1,5 @@
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
-using ValviVio.Mobile.Services.Services.ByteConverter;
+using ValviVio.Mobile.Services.Helpers;
 using NS.Common.Xamarin.Forms.Model;
 using NS.Common.Xamarin.Forms.ViewModels;
 using System;

@@ -1,5 +1,5 @@
 using System.Xml.Serialization;
-using ValviVio.Mobile.Services.Services.ByteConverter;
+using ValviVio.Mobile.Services.Helpers;
 using NS.Common.Xamarin.Forms.Model;
 using NS.Common.Xamarin.Forms.ViewModels;
 

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValviVio.Mobile.Services.Enums.Frames.CP;
-using ValviVio.Mobile.Services.Interfaces.Enums.DataContent;
+using ValviVio.Mobile.Services.Models.Frames;
 
 namespace ValviVio.Mobile.Services.Models.Frames
 {

@@ -1,5 +1,4 @@
 using ValviVio.Mobile.Services.Enums.Frames;
-using ValviVio.Mobile.Services.Enums.Frames.CP;
 using ValviVio.Mobile.Services.Models.Frames.Nitoo;
 
 namespace ValviVio.Mobile.Services.Models.Frames

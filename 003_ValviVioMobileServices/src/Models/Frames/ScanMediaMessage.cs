@@ -1,6 +1,5 @@
 using System.Linq;
 using ValviVio.Mobile.Services.Enums.Frames;
-using ValviVio.Mobile.Services.Enums.Frames.CP;
 
 namespace ValviVio.Mobile.Services.Models.Frames
 {

@@ -33,7 +33,7 @@ namespace ValviVio.Mobile.Services.Models.Qualification
 
         public override string ToString()
         {
-            string oDirection = _message.Header.Direction == Direction.Request ? "Request" : "Response";
+            string oDirection = _message.Header.Direction == Direction.Outward ? "Request" : "Response";
             string oTransportLayerService;
             string oProtocol = string.Empty;
             if (_message.TransportLayerService == TransportLayerService.Read)
@@ -52,8 +52,8 @@ namespace ValviVio.Mobile.Services.Models.Qualification
 
             // Requests go from ValviVio to Gateway; all other directions are reported as Gateway to
             // ValviVio.
-            string sender = _message.Header.Direction == Direction.Request ? "ValviVio" : "Gateway";
-            string receiver = _message.Header.Direction == Direction.Request ? "Gateway" : "ValviVio";
+            string sender = _message.Header.Direction == Direction.Outward ? "ValviVio" : "Gateway";
+            string receiver = _message.Header.Direction == Direction.Outward ? "Gateway" : "ValviVio";
 
             if (_message is NitooMessage)
             {

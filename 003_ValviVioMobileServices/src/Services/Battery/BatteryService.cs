@@ -114,7 +114,7 @@ namespace ValviVio.Mobile.Services.Services.Battery
             try
             {
                 var gatewayBattery = await _bleMessagingService.RequestGatewayBatteryLevel();
-                LastGatewayBatteryLevel = gatewayBattery.Payload.BatteryLevel;
+                LastGatewayBatteryLevel = ((Models.Frames.GatewayBatteryPayload)gatewayBattery.Payload).BatteryLevel;
 
                 // The message goes out before the gauge is updated, so subscribers get the level
                 // even if a later step throws.

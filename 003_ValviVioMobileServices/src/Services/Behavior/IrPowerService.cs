@@ -1,9 +1,9 @@
 using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Models.Frames;
-using ValviVio.Mobile.Services.Utilities.Exceptions;
+using ValviVio.Mobile.Services.CustomExceptions;
 using System.Threading.Tasks;
 
-namespace ValviVio.Mobile.Services.Services.Behavior
+namespace ValviVio.Mobile.Services.Services.Ble
 {
     public class IrPowerService : IIrPowerService
     {

@@ -5,12 +5,10 @@ using ValviVio.Mobile.Services.Models.Frames;
 using ValviVio.Mobile.Services.Models.Frames.Gateway;
 using ValviVio.Mobile.Services.Models.Frames.Nitoo;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
-using ValviVio.Mobile.Services.Exceptions.Frame;
-using ValviVio.Mobile.Services.Exceptions.Ble;
-using ValviVio.Mobile.Services.Models.Frames.Nitoo.CP;
-using ValviVio.Mobile.Services.Results;
+using ValviVio.Mobile.Services.CustomExceptions;
+using ValviVio.Mobile.Services.CustomExceptions;
+using ValviVio.Mobile.Services.Models.Frames.CP;
 using ValviVio.Mobile.Services.Enums;
-using ValviVio.Mobile.Services.Models.Resources;
 
 namespace ValviVio.Mobile.Services.Services.Ble {
     /// <summary>

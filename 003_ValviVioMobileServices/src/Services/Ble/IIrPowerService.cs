@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using ValviVio.Mobile.Services.Enums.Frames;
-using ValviVio.Mobile.Services.Exceptions.Frame;
+using ValviVio.Mobile.Services.CustomExceptions;
 using Xamarin.Forms;
 using Models = ValviVio.Mobile.Services.Models;
 

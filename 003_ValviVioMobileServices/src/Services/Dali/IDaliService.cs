@@ -4,7 +4,7 @@ using ValviVio.Mobile.Services.Dali;
 using ValviVio.Mobile.Services.Enums;
 using ValviVio.Mobile.Services.Enums.Dali;
 using ValviVio.Mobile.Services.Enums.Frames;
-using ValviVio.Mobile.Services.Exceptions.Dali;
+using ValviVio.Mobile.Services.CustomExceptions;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
 using Xamarin.Forms;
 

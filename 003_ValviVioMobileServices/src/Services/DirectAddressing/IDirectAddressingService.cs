@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ValviVio.Mobile.Services.Exceptions;
-using ValviVio.Mobile.Services.Exceptions.Frame;
-using ValviVio.Mobile.Services.Resources;
-using ValviVio.Mobile.Services.UI;
+using ValviVio.Mobile.Services.CustomExceptions;
+using ValviVio.Mobile.Services.CustomExceptions;
 using Xamarin.Forms;
 
 namespace ValviVio.Mobile.Services.Services.DirectAddressing

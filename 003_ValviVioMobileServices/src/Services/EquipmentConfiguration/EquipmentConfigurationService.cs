@@ -15,7 +15,7 @@ using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Serialization;
 using ValviVio.Mobile.Services.Models.Frames;
 using ValviVio.Mobile.Services.Models.Frames.NFC;
 using ValviVio.Mobile.Services.Models.Frames.Nitoo;
-using ValviVio.Mobile.Services.Services.TimeCalculator;
+using ValviVio.Mobile.Services.Services.TimeScheduler;
 using ValviVio.Mobile.Services.Services.TimeScheduler;
 using ValviVio.Mobile.Services.Services.User;
 using ValviVio.Mobile.Services.Services.XMLParserService;
@@ -84,8 +84,8 @@ namespace ValviVio.Mobile.Services.Services.EquipmentConfiguration
                 var rsp = string.Empty;
                 switch (CurrentApplicationKey)
                 {
-                    case ApplicationKey.Nitoo:
-                    case ApplicationKey.Nitoo2:
+                    case ApplicationKey.IrNitoo:
+                    case ApplicationKey.IrNitooStd:
                         rsp = NitooReferenceHelper.GetReference(CurrentProductReference);
                         break;
                     case ApplicationKey.Nfc:

@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using ValviVio.Mobile.Services.Enums.Frames;
-using ValviVio.Mobile.Services.Exceptions.Frame;
+using ValviVio.Mobile.Services.CustomExceptions;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nfc;
 using ValviVio.Mobile.Services.Models.Frames;
 using ValviVio.Mobile.Services.Models.Frames.NFC;
-using ValviVio.Tools.Helper;
+using ValviVio.Mobile.Services.Services.Ble.Tools;
 using Xamarin.Forms;
 
 namespace ValviVio.Mobile.Services.Services.EquipmentConfiguration

@@ -522,7 +522,7 @@ namespace ValviVio.Mobile.Services.Services.FileExplorer
             return _translationFile;
         }
 
-        public (bool success, string fileName, string fullPath) CreateBclu(List<BAESAdressingItemModel> adressingItemModels, string fileName)
+        public (bool created, string fileName, string filePath) CreateBclu(List<BAESAdressingItemModel> adressingItemModels, string fileName)
         {
             if (string.IsNullOrEmpty(fileName))
             {

@@ -5,8 +5,7 @@ using System.Threading.Tasks;
 using ValviVio.Mobile.Services.Enums.FileExplorer;
 using ValviVio.Mobile.Services.Models.FileExplorer;
 using ValviVio.Mobile.Services.Services.BAES;
-using NS.Common.Xamarin.Logging;
-using ValviVio.Tools.Helper;
+using ValviVio.Mobile.Services.Services.Ble.Tools;
 
 namespace ValviVio.Mobile.Services.Services.FileExplorer
 {
@@ -119,7 +118,7 @@ namespace ValviVio.Mobile.Services.Services.FileExplorer
 
         byte[] ReadAllBytes(FileInfo bin);
 
-        (bool Success, string FileName, string ErrorMessage) CreateBclu(List<BAESAdressingItemModel> adressingItemModels, string fileName);
+        (bool created, string fileName, string filePath) CreateBclu(List<BAESAdressingItemModel> adressingItemModels, string fileName);
         /// <returns>True si le fichier est bien modifié</returns>
         bool OverwriteBclu(List<BAESAdressingItemModel> adressingItemModels, string fileFullPath);
         

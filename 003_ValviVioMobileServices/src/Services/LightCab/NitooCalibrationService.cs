@@ -10,7 +10,6 @@ using ValviVio.Mobile.Services.Models.Frames.Gateway;
 using ValviVio.Mobile.Services.Models.Frames.Nitoo;
 using ValviVio.Mobile.Services.Services.Ble;
 using ValviVio.Mobile.Services.Services.EquipmentConfiguration;
-using DistPortal.Resources.Resource;
 
 namespace ValviVio.Mobile.Services.Services.LightCab
 {
@@ -85,7 +84,7 @@ namespace ValviVio.Mobile.Services.Services.LightCab
 
         public override async Task SetProductConfiguration()
         {
-            EquipmentConfigurationService.SetUpProduct(ApplicationKey.IrNitoo, reference: Reference);
+            EquipmentConfigurationService.SetUpProduct(ApplicationKey.IrNitoo, null, Reference);
             var equipmentConfig = await EquipmentConfigurationService.GetEquipmentConfigurationAsync();
             var parameters = ((NitooProduct)equipmentConfig.ConfigurationProduct).Configuration.ConfigurationClusterParameters;
 

@@ -1,4 +1,3 @@
-using NS.Common.Xamarin.Forms.Helper;
 using NS.Common.Xamarin.Forms.Model;
 using System.Xml.Serialization;
 

@@ -2,7 +2,6 @@ using System.Net.Http.Headers;
 using System.Xml.Serialization;
 using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nfc;
-using NS.Common.Xamarin.Forms.Helpers;
 using System.Collections.Generic;
 
 

@@ -1,6 +1,6 @@
 using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Helpers;
-using AsciiMessageHelper = ValviVio.Mobile.Services.Helpers.AsciiMessageHelper;
+using AsciiMessageHelper = ValviVio.Mobile.Services.Helpers.AsciiConverterHelper;
 
 namespace ValviVio.Mobile.Services.Models.Frames.Gateway
 {

@@ -1,7 +1,7 @@
 using System.Linq;
 using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Helpers;
-using AsciiMessageHelper = ValviVio.Mobile.Services.Helpers.AsciiMessageHelper;
+using AsciiMessageHelper = ValviVio.Mobile.Services.Helpers.AsciiConverterHelper;
 
 namespace ValviVio.Mobile.Services.Models.Frames.Gateway
 {

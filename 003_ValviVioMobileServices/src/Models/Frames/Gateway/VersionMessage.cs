@@ -2,7 +2,7 @@ using ValviVio.Mobile.Services.Enums.Frames;
 using System;
 using System.Linq;
 using ValviVio.Mobile.Services.Helpers;
-using AsciiMessageHelper = ValviVio.Mobile.Services.Helpers.AsciiMessageHelper;
+using AsciiMessageHelper = ValviVio.Mobile.Services.Helpers.AsciiConverterHelper;
 
 namespace ValviVio.Mobile.Services.Models.Frames.Gateway
 {

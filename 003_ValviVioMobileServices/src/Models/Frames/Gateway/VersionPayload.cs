@@ -1,3 +1,5 @@
+using System;
+
 namespace ValviVio.Mobile.Services.Models.Frames.Gateway
 {
     public class VersionPayload : BasePayload
@@ -9,5 +11,10 @@ namespace ValviVio.Mobile.Services.Models.Frames.Gateway
         }
 
         public string VersionValue { get; set; }
-    }
+    
+        public override byte[] GeneratePayload()
+        {
+            throw new NotImplementedException();
+        }
+}
 }

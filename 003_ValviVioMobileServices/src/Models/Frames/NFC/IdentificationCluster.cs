@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using ValviVio.Mobile.Services.Helpers;
-using NS.Common.Objects;
 
 namespace ValviVio.Mobile.Services.Models.Frames.NFC
 {

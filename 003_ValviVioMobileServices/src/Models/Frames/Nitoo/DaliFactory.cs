@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ValviVio.Mobile.Services.Enums;
 using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Helpers;
-using NS.Common.Services.Helpers;
 using System.Linq;
 
 namespace ValviVio.Mobile.Services.Models.Frames.Nitoo

@@ -4,10 +4,9 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using ValviVio.Mobile.Services.Models;
-using ExtensionMethods;
 using Plugin.BluetoothLE;
 using ValviVio.Mobile.Services.Models.Ble;
-using ValviVio.Mobile.Services.Services.FileServices;
+using ValviVio.Mobile.Services.Services.FileExplorer;
 using Xamarin.Forms;
 
 namespace ValviVio.Mobile.Services.Services.Ble.Bootloader
@@ -54,6 +53,13 @@ namespace ValviVio.Mobile.Services.Services.Ble.Bootloader
         #region Bootloader Public Functions
 
         public void DisconnectSilent() { this._connectedDevice.Device.CancelConnection(); }
+
+        /// <summary>
+        /// The bootloader takes its image through WriteMemoryAsync, not frames.
+        /// </summary>
+        public void Send(byte[] message) { throw new NotSupportedException(); }
+
+        public async Task TryReconnectDevice() { await Connect(this._connectedDevice); }
 
         /// <summary>
         /// Establish connection to a gateway

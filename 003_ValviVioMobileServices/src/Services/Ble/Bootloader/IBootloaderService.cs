@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
-using ValviVio.Mobile.Services.Enums.Bootloader;
 using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Models.Ble;
 using Plugin.BluetoothLE;
-using NS.Common.Xamarin.Logging;
-using ValviVio.Tools.Helper;
+using ValviVio.Mobile.Services.Services.Ble.Tools;
 using Xamarin.Forms;
 using ValviVio.Mobile.Services.Services.Ble.CustomBle;
 
