@@ -1,4 +1,5 @@
 // Stand-in for the Plugin.BluetoothLE package (not served): the members the app calls, no more.
+// SimulatedDevices.cs and SimulatedGateway.cs implement them over a simulated gateway.
 using System;
 using System.Collections.Generic;
 
@@ -21,6 +22,9 @@ namespace Plugin.BluetoothLE
 
     public class AndroidConfig
     {
+        public bool RefreshServices { get; set; }
+        public bool ShouldInvokeOnMainThread { get; set; }
+        public bool UseNewScanner { get; set; }
         public TimeSpan PauseBetweenInvocations { get; set; }
     }
 
@@ -68,9 +72,16 @@ namespace Plugin.BluetoothLE
         string Name { get; }
         Guid Uuid { get; }
         ConnectionStatus Status { get; }
+        /// <summary>
+        /// The platform's own device object; the platform side sets it and casts it back.
+        /// </summary>
+        object NativeDevice { get; set; }
         void Connect(ConnectionConfig config = null);
         void CancelConnection();
+        IObservable<ConnectionStatus> WhenStatusChanged();
+        IObservable<int> ReadRssi();
         IObservable<IGattCharacteristic> WhenAnyCharacteristicDiscovered();
+        IObservable<IGattCharacteristic> GetKnownCharacteristics(Guid serviceUuid, params Guid[] characteristicUuids);
     }
 
     public interface IAdapter
@@ -94,7 +105,10 @@ namespace Plugin.BluetoothLE
 
     public static class CrossBleAdapter
     {
-        public static IAdapter Current { get; set; }
+        /// <summary>
+        /// The simulated radio by default; a test sets a new SimulatedAdapter to start afresh.
+        /// </summary>
+        public static IAdapter Current { get; set; } = new SimulatedAdapter();
 
         public static AndroidConfig AndroidConfiguration { get; } = new AndroidConfig();
     }
