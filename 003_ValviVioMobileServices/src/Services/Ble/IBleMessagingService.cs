@@ -6,7 +6,6 @@ using ValviVio.Mobile.Services.Models.Frames.Gateway;
 using ValviVio.Mobile.Services.Models.Frames.Nitoo;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
 using ValviVio.Mobile.Services.CustomExceptions;
-using ValviVio.Mobile.Services.CustomExceptions;
 using ValviVio.Mobile.Services.Models.Frames.CP;
 using ValviVio.Mobile.Services.Enums;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ValviVio.Mobile.Services.CustomExceptions;
-using ValviVio.Mobile.Services.CustomExceptions;
 using Xamarin.Forms;
 
 namespace ValviVio.Mobile.Services.Services.DirectAddressing

@@ -16,7 +16,6 @@ using ValviVio.Mobile.Services.Models.Frames;
 using ValviVio.Mobile.Services.Models.Frames.NFC;
 using ValviVio.Mobile.Services.Models.Frames.Nitoo;
 using ValviVio.Mobile.Services.Services.TimeScheduler;
-using ValviVio.Mobile.Services.Services.TimeScheduler;
 using ValviVio.Mobile.Services.Services.User;
 using ValviVio.Mobile.Services.Services.XMLParserService;
 using CsvHelper;
