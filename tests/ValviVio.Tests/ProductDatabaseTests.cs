@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using System.Xml.Serialization;
+using Newtonsoft.Json;
+using ValviVio.Mobile.Services.Enums;
+using ValviVio.Mobile.Services.Enums.Frames;
+using ValviVio.Mobile.Services.Enums.Frames.NFC;
+using ValviVio.Mobile.Services.Helpers;
+using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
+using ValviVio.Mobile.Services.Models.EquipmentConfiguration.CP;
+using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nfc;
+using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nitoo;
+using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Serialization;
+using ValviVio.Mobile.Services.Models.Frames.NFC;
+using ValviVio.Mobile.Services.Models.Translation;
+using ValviVio.Mobile.Services.Services.Archive;
+using ValviVio.Mobile.Services.Services.Ble;
+using ValviVio.Mobile.Services.Services.DirectAddressing;
+using ValviVio.Mobile.Services.Services.EquipmentConfiguration;
+using ValviVio.Mobile.Services.Services.FileExplorer;
+using ValviVio.Mobile.Services.Services.LightCab;
+using ValviVio.Mobile.Services.Services.SmartTool;
+using ValviVio.Mobile.Services.Services.Storage;
+using ValviVio.Mobile.Services.Services.TimeScheduler;
+using ValviVio.Mobile.Services.Services.User;
+using ValviVio.Mobile.Services.Services.WebClient;
+using ValviVio.Mobile.Services.Services.XMLParserService;
+using Xunit;
+
+namespace ValviVio.Tests
+{
+    /// <summary>
+    /// The embedded product database, unpacked into a library and read by the services the
+    /// product jobs use.
+    /// </summary>
+    public class ProductDatabaseTests
+    {
+        [Fact]
+        public async Task UpdateCheckUnpacksTheDatabaseAndItsSettings()
+        {
+            var files = new FileExplorerService(null, new TempRoot());
+            // The settings name a local portal folder per environment; an empty one publishes nothing.
+            Directory.CreateDirectory("SmartTool/preprod");
+            var storage = new StorageService(new Dictionary<string, object>());
+            var smartTool = new SmartToolService(files, new ArchiveService(), storage, new WebClientService()) { Configuration = SmartToolConfigurations.preprod };
+
+            Assert.True(await smartTool.CheckXMLversion());
+
+            Assert.True(storage.TryRead("CurrentAppDBVersion", out string version));
+            Assert.Equal("1.0.12", version);
+            var root = files.RootFolder.FullName;
+            Assert.True(File.Exists(Path.Combine(root, "Configurations", "IRCP", "20-1", "IRCP_20-1_eeprom.xml")));
+            Assert.Equal(Path.Combine(root, "Shared", "Factory", "IRNITOO_0A1B2C_template.clu"), files.SearchFileByName("IRNITOO*0A1B2C*template*").FullName);
+
+            // Translation.xml is read as ResourceService reads it.
+            Application texts;
+            using (var reader = new StreamReader(files.GetTraductionFile().OpenRead(), Encoding.Latin1))
+                texts = (Application)new XmlSerializer(typeof(Application)).Deserialize(reader);
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            Assert.Equal("Le produit ne répond pas.", texts.GetTranslation("UnreachableProduct"));
+            Assert.Equal(string.Empty, texts.GetTranslation("NoSuchKey"));
+
+            Assert.Equal(new[] { "OG1001", "OG1002", "OG2001" }, new DirectAddressingService(null, files).OldGenerationsBlocks);
+        }
+
+        [Fact]
+        public async Task NitooSensorServesConfigurationCalibrationAndFactoryReset()
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            var files = Library();
+            var equipment = Equipment(files, null);
+            equipment.SetUpProduct(ApplicationKey.IrNitoo, null, "0A1B2C", softwareVersion: "12", nitooVariantCode: 1);
+
+            var product = (NitooProduct)(await equipment.GetEquipmentConfigurationAsync()).ConfigurationProduct;
+
+            Assert.Equal(new[] { "TITLE_DETECTION", "TITLE_LIGHT" }, product.Display.MainTitles.Select(t => t.Name));
+            var delay = product.AllParameters.Single(p => p.Name == "ID_DELAY");
+            Assert.Equal(("21", "0xB104", "0xF103", DataType.DT_16_bit_process_time_mst), (delay.Index, delay.ReadCode, delay.WriteCode, delay.DataType));
+            Assert.Equal(("ID_MODE", "MODE_AUTO"), (delay.Parent, delay.IfParentValue));
+            Assert.Equal(("-50", "50"), (product.AllParameters.Single(p => p.Name == "ID_LUX_OFFSET").Min, product.AllParameters.Single(p => p.Name == "ID_LUX_OFFSET").Max));
+            Assert.False(product.AllParameters.Single(p => p.Name == "ID_DAYLIGHT_LEVEL").Settable);
+            Assert.Equal(("CALIBRATION", DataType.MODULE), (product.Tools.Single().Value, product.Tools.Single().DataType));
+            Assert.NotNull(files.SearchFile("IRNITOO_0A1B2C", ".gif"));
+
+            // The calibration finds the setpoint (25) and daylight level (27) and their factors.
+            var calibration = new NitooCalibrationService(null, null, equipment) { Reference = "0A1B2C" };
+            await calibration.SetProductConfiguration();
+            Assert.Equal("Light sensor", await calibration.GetDesignationProduct());
+
+            equipment.SetupProduct(files.SearchFileByName("IRNITOO*0A1B2C*template*"));
+            var values = equipment.ProductSettings.ConfigurationProduct.Display.MainTitles.SelectMany(t => t.Parameters).ToDictionary(p => p.Name, p => p.Value);
+            Assert.Equal(("60", "600", (byte?)1), (values["ID_SETPOINT"], values["ID_DELAY"], equipment.CurrentNitooVariantCode));
+        }
+
+        [Fact]
+        public async Task CpSensorAndDaliDetectorsBuildWithTheirAddressingAndTools()
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            var files = Library();
+            var equipment = Equipment(files, null);
+
+            equipment.SetUpProduct(ApplicationKey.IrCP, null, "20-1", softwareVersion: "2.1");
+            var cp = (CPProduct)(await equipment.GetEquipmentConfigurationAsync()).ConfigurationProduct;
+            var level = cp.AllParameters.Single(p => p.Name == "ID_LIGHT_LEVEL");
+            Assert.Equal(("1", "43", "4", "0xF0", DataType.DT_16_bit_unsigned_integer), (level.TableIndex, level.ByteOffset, level.WriteCode, level.Channel, level.DataType));
+            Assert.Equal(("CALIBRATION", "CP light sensor"), (cp.Tools.Single().Value, await equipment.GetProductDesignation()));
+
+            foreach (var (reference, designation) in new[] { ("0109", "DALI master"), ("010C", "DALI slave") })
+            {
+                equipment.SetUpProduct(ApplicationKey.IrNitoo, null, reference, softwareVersion: "1.05", nitooVariantCode: 2);
+                Assert.Equal(designation, await equipment.GetProductDesignation());
+                Assert.Equal("DALI", equipment.ProductSettings.ConfigurationProduct.Tools.Single().Value);
+                Assert.Equal("290", ((NitooProduct)equipment.ProductSettings.ConfigurationProduct).Configuration.ConfigurationClusterParameters.Single().Index);
+            }
+        }
+
+        [Fact]
+        public async Task SavedNfcConfigurationDecodesToTheDocumentedMemory()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            var files = Library();
+            var nfc = new NfcCommunicationService(null);
+            var equipment = Equipment(files, nfc);
+            var configuration = new byte[80];
+            configuration[0] = 80;
+            new byte[] { 10, 1, 168, 192 }.CopyTo(configuration, 4);
+            Convert.FromHexString("20010DB8000000000000000000000001").CopyTo(configuration, 8);
+            Encoding.ASCII.GetBytes("1234").CopyTo(configuration, 24);
+            Encoding.ASCII.GetBytes("Hall A").CopyTo(configuration, 32);
+            var commissioning = new byte[164];
+            Encoding.ASCII.GetBytes("SN000042").CopyTo(commissioning, 0);
+            Encoding.ASCII.GetBytes("0004A3010203").CopyTo(commissioning, 24);
+            var saved = new ContextSerialization(ApplicationKey.Nfc, "062500", "1.0")
+            {
+                Values = new Dictionary<string, string>(),
+                NfcContext = new SerializableNfcContext
+                {
+                    AllocationsHeader = new SerializableCluster { StartingBlock = 0, RawContent = new byte[] { 0, 3, 0, 0 } },
+                    Allocations = new SerializableCluster { StartingBlock = 1, RawContent = new byte[] { 1, 0, 7, 0, 12, 0, 0, 0x02, 3, 0, 19, 0, 20, 0, 0, 0x06, 5, 0, 39, 0, 41, 0, 0, 0x06 } },
+                    Clusters = new Dictionary<ClusterType, SerializableCluster>
+                    {
+                        [ClusterType.Identification] = new SerializableCluster { StartingBlock = 7, RawContent = Encoding.ASCII.GetBytes("NFCID01|PN062500|ID1234|SW1.0|MAC0004A3010203|||") },
+                        [ClusterType.Configuration] = new SerializableCluster { StartingBlock = 19, RawContent = configuration },
+                        [ClusterType.Commissionning] = new SerializableCluster { StartingBlock = 39, RawContent = commissioning },
+                    }
+                }
+            };
+            var file = new FileInfo(Path.Combine(files.RootFolder.FullName, "saved.clu"));
+            File.WriteAllText(file.FullName, JsonConvert.SerializeObject(saved));
+
+            equipment.SetupProduct(file);
+
+            var product = (NfcProduct)equipment.ProductSettings.ConfigurationProduct;
+            Assert.Equal("1234", equipment.GetIdentificationValue(product.Display.MainTitles[0].Identifications.Single()));
+            Assert.Equal(DataType.WEBVIEW, product.Display.MainTitles[1].Commands.Single().DataType);
+            var clusters = product.Eeprom.Clusters;
+            var read = new Dictionary<string, string>();
+            foreach (var p in clusters.Configuration.ConfigurationClusterParameters.Concat(clusters.Commissioning.CommissioningClusterParameters))
+            {
+                var content = await nfc.RequestClusterValue(null, int.Parse(p.StartBlocAddress), int.Parse(p.StartByteAddress), int.Parse(p.Length) / 8);
+                Assert.True(equipment.TryReadValue(p, content, out var value));
+                read[p.Name] = value;
+            }
+            Assert.Equal(("80", "3232235786", "20010DB8000000000000000000000001", "1234", "Hall A", ""),
+                (read["ID_DIM_LEVEL"], read["ID_IPV4"], read["ID_IPV6"], read["ID_SIM_CODE"], read["ID_TELECO_NAME"], read["ID_ELIOT"]));
+            Assert.Equal(("SN000042", "0004A3010203", ""), (read["ID_PRODUCT_SERIAL_NUMBER"], read["ID_MAC_ADDRESS"], read["ID_ELIOT_PRIMARY_KEY"]));
+
+            // An edited code is written back within its 8 bytes.
+            var sim = product.AllParameters.Single(p => p.Name == "ID_SIM_CODE");
+            sim.Value = "98765432";
+            nfc.UpdateClusterValue(sim);
+            var simParameter = clusters.Configuration.ConfigurationClusterParameters.Single(p => p.Name == "ID_SIM_CODE");
+            Assert.True(equipment.TryReadValue(simParameter, await nfc.RequestClusterValue(null, 25, 0, 8), out var written));
+            Assert.Equal("98765432", written);
+        }
+
+        private static FileExplorerService Library()
+        {
+            var files = new FileExplorerService(null, new TempRoot());
+            files.CopyResourcesFileFromAssembly();
+            return files;
+        }
+
+        private static EquipmentConfigurationService Equipment(FileExplorerService files, NfcCommunicationService nfc) =>
+            new EquipmentConfigurationService(null, new XmlParserService(files), new EquipmentConfigurationContextSerializer(nfc), new TimeSchedulerService(), new UserService());
+
+        /// <summary>
+        /// The app's library root; on the phone the personal folder.
+        /// </summary>
+        private sealed class TempRoot : IRootFolderLocatorService
+        {
+            public string RootFolder { get; } = Path.Combine(Path.GetTempPath(), "valvivio-" + Guid.NewGuid().ToString("N"));
+        }
+    }
+}
