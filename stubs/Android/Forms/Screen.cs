@@ -70,13 +70,22 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
-        /// <summary>Carries out one command on the main thread, lets the app settle, and returns the screen.</summary>
+        /// <summary>
+        /// Carries out one command on the main thread (the one that called Forms.Init) once the app
+        /// has settled, lets it settle again, and returns the screen.
+        /// </summary>
         public static string Execute(string command)
         {
             var parts = command.Trim().Split(' ', 2);
+            Settle();
             MainQueue.Guard(() => Do(parts[0], parts.Length > 1 ? parts[1].Trim() : ""));
-            do MainQueue.Current.RunUntilQuiet(); while (UpdateShown());
+            Settle();
             return Text = Render() + Overlays();
+        }
+
+        private static void Settle()
+        {
+            do MainQueue.Current.RunUntilQuiet(); while (UpdateShown());
         }
 
         internal static void Load(Application application)
