@@ -47,8 +47,6 @@ namespace Java.Lang
                 ?? throw new Exception("UnsupportedEncodingException: " + charsetName);
             return info.GetEncoding().GetBytes(_value);
         }
-
-        public override string ToString() => _value;
     }
 }
 
