@@ -9,11 +9,6 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 {
     public partial class EquipmentComparePage : ContentPage
     {
-        public EquipmentComparePage()
-        {
-            InitializeComponent();
-        }
-
         private static string Translate(string key)
         {
             // Runs the XAML translate extension directly, without a service provider.
@@ -28,7 +23,7 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
         {
             Resources = new ResourceDictionary();
 
-            var converter = new Core.Views.Converter.BooleanToCellColorConverter();
+            var converter = new Views.Converter.BooleanToCellColorConverter();
             Resources.Add("BooleanToCellColorConverter", converter);
 
             //Setup file header style

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class EquipmentComparePage : ContentPage
 	{
 		/// <summary>

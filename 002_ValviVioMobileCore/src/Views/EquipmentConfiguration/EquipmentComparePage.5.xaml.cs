@@ -78,12 +78,12 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 			}
 		}
 
-		private sealed partial class ParameterCellTemplate
+		private sealed partial class SwitchParameterCellTemplate
 		{
 			internal object[] parentValues;
 			internal EquipmentComparePage root;
 
-			public ParameterCellTemplate()
+			public SwitchParameterCellTemplate()
 			{
 			}
 		}

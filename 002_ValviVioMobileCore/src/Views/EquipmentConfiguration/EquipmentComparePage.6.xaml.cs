@@ -53,7 +53,7 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
                 Title.Style = this.Resources["ParameterTitleStyle"] as Style;
                 // This resource must exist and be a Color, or building the row throws. The local
                 // value overrides any color from the style.
-                Title.TextColor = (Color)this.Resources["TextMenu"];
+                Title.TextColor = (Color)FindResource("TextMenu");
                 grid.Children.Add(Title);
                 var SwitchValue = new Switch
                 {

@@ -4,16 +4,15 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EquipmentComparePage : ContentPage {
 
         /// <summary>
         /// InitializeComponent must run first so the page's Resources are loaded before the
         /// template looks up styles in them.
         /// </summary>
-        public EquipmentComparePage() {
-            InitializeComponent();
+        private DataTemplate DisabledParameterDataTemplate { get; set; }
 
+        private void InitializeDisabledParameterDataTemplate() {
             // The template factory runs once per cell the list creates, so every lookup below is
             // repeated for each row and each row gets its own grid and labels.
             DisabledParameterDataTemplate = new DataTemplate(() => new ViewCell {
@@ -61,16 +60,15 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration {
                              converter: (IValueConverter)FindResource("BooleanToCellColorConverter"))
             });
         }
+    }
 
+    internal static class BindableObjectExtensions {
         /// <summary>
-        /// Looks up a style, color or converter by key, checking the page's own resources first and
-        /// falling back to the application's resources. The fallback uses the dictionary indexer,
-        /// so a key missing from both places throws instead of returning null.
+        /// Binds the property and hands the object back, so it can be bound inside an initializer.
         /// </summary>
-        private object FindResource(string key) {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-            return Application.Current.Resources[key];
+        public static T AddBinding<T>(this T bindable, BindableProperty property, string path, IValueConverter converter = null) where T : BindableObject {
+            bindable.SetBinding(property, new Binding(path, converter: converter));
+            return bindable;
         }
     }
 }

@@ -1,14 +1,13 @@
 using ValviVio.Mobile.Core.Services;
-using ValviVio.Mobile.Core.ValueObjects;
 using ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EquipmentComparePage : ContentPage
     {
+#if false // a second constructor, for a layout with a ComparedParametersListView that no file holds
         public EquipmentComparePage(EquipmentCompareViewModel viewModel)
         {
             InitializeComponent();
@@ -17,6 +16,7 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
             ComparedParametersListView.HasUnevenRows = false;
             BindingContext = viewModel;
         }
+#endif
 
         private DataTemplate CreateDisabledMultipleValuesParameterTemplate()
         {

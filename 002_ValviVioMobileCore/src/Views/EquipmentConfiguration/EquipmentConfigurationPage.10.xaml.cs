@@ -8,6 +8,8 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 	{
 		private sealed partial class br
 		{
+			internal object[] parentValues;
+
 			internal object LoadDataTemplate()
 			{
 				ViewCell viewCell = new ViewCell
@@ -57,10 +59,10 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 				// level.
 				foreach (object parent in parentValues)
 				{
-					IResourcesProvider provider = parent as IResourcesProvider;
+					VisualElement provider = parent as VisualElement;
 					// IsResourcesCreated is checked first so a provider with no dictionary yet is
 					// skipped rather than made to create an empty one.
-					if (provider != null && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out object value))
+					if (provider != null && provider.Resources != null && provider.Resources.TryGetValue(key, out object value))
 					{
 						return value;
 					}

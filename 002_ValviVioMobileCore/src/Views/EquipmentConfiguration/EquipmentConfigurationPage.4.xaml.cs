@@ -2,11 +2,12 @@ using ValviVio.Mobile.Core.Services;
 using ValviVio.Mobile.Core.Views.CustomViews;
 
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration {
     public partial class EquipmentConfigurationPage : ContentPage {
         private sealed partial class ParameterCellTemplate {
+            internal object[] parentValues;
+
             /// <summary>Loads the data template.</summary>
             /// <returns>The data template.</returns>
             internal object LoadDataTemplate() {

@@ -5,7 +5,6 @@ using NS.Common.Xamarin.Forms.ViewModels;
 
 namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class EquipmentConfigurationPage : ContentPage
 	{
 		private DataTemplate CreateSwitchParameterTemplate()

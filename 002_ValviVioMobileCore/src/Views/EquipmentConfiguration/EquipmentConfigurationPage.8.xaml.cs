@@ -1,23 +1,14 @@
 using System.Collections.Generic;
 using ValviVio.Mobile.Core.Services;
 using NS.Common.Xamarin.Forms.ViewModels;
-using NS.Common.Xamarin.Forms.Views;
-using NS.Common.ViewModels.Messages;
-using NS.Common.ViewModels.Messages.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
 
 namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class EquipmentConfigurationPage : ContentPage
 	{
-		public EquipmentConfigurationPage()
-		{
-            this.InitializeComponent();
-        }
-
 		/// <summary>
 		/// Builds a row for a read-only setting with two titles and two values; bindings resolve
 		/// against each row's item, so "Title", "Value", "InfoCmd" and the others must exist on it.

@@ -1,15 +1,17 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+#if false // another app's view model: EquipmentConfigurationPageViewModel is in no file
 using NS.Common.Xamarin.Forms.ViewModels.EquipmentConfiguration;
+#endif
 using ValviVio.Mobile.Core.Services;
 using ValviVio.Mobile.Services;
 
 namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EquipmentConfigurationPage : ContentPage
     {
+#if false
         public EquipmentConfigurationPage (EquipmentConfigurationPageViewModel viewModel)
 		{
 			InitializeComponent ();
@@ -22,6 +24,7 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
                 return false;
             };
         }
+#endif
 
         public DataTemplate NotDisabledParamterCell
         {

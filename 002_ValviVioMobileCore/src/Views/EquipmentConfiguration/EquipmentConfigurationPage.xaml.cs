@@ -11,6 +11,16 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
         {
             // Builds the XAML layout; named elements stay null until this runs.
             InitializeComponent();
+            // The rows the pieces build bind the row view models' own properties (Title, Value, SwitchValue...).
+            var selector = (EquipmentDataTemplateSelector)Resources["EquipmentDataTemplateSelector"];
+            selector.MainTitleTemplate = (DataTemplate)Resources["MainInfo"];
+            selector.SecondaryTitleTemplate = (DataTemplate)Resources["SecondaryInfo"];
+            selector.ParameterTemplate = new DataTemplate(new ParameterCellTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
+            selector.SwitchParameterTemplate = CreateSwitchParameterTemplate();
+            selector.DisabledParameterTemplate = new DataTemplate(CreateDisabledParameterCell);
+            selector.DisabledMultipleValuesTemplate = new DataTemplate(new DisabledMultipleValuesParameterCellTemplate(this).LoadDataTemplate);
+            selector.BaesTemplate = NotDisabledParamterCell;
+            SubMenuList.ItemTemplate = new DataTemplate(new br { parentValues = new object[] { this } }.LoadDataTemplate);
         }
     }
 }

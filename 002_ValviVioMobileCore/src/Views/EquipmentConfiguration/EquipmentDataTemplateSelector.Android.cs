@@ -66,7 +66,7 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 						// its value maps to a defined battery type. Otherwise it falls back to the
 						// plain read-only template.
 						var batteryType = ParameterHelper.GetBatteryType(param.Value);
-						if (batteryType != Services.Models.EquipmentConfiguration.Nitoo.BatteryType.Undefined)
+						if (batteryType != Mobile.Services.Models.EquipmentConfiguration.Nitoo.BatteryType.Undefined)
 						{
 							return DisabledMultipleValuesTemplate;
 						}

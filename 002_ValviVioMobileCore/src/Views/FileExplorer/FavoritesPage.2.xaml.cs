@@ -148,6 +148,11 @@ namespace ValviVio.Mobile.Core.Views.FileExplorer {
 
             public AdditionalTemplate() {
             }
+
+            /// <summary>The shared folder row, as the page builds it.</summary>
+            internal object LoadDataTemplate() {
+                return root.CreateFavoriteItemTemplate().CreateContent();
+            }
         }
     }
 }

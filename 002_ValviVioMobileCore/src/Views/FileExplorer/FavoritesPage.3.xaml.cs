@@ -1,34 +1,20 @@
 using ValviVio.Mobile.Core.Services;
 using ValviVio.Mobile.Core.Views.CustomViews;
-using NS.Common.Xamarin.Forms.Data;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
-using ValviVio.Mobile.Core.Views.FileExplorer.FileSystem;
-using ValviVio.Mobile.Core.FileExplorer.FileSystem;
 using NS.Common.Xamarin.Forms.ViewModels;
 using Plugin.BluetoothLE;
-using ValviVio.Mobile.Core.ValviVioService.DataAccess;
-using ValviVio.Mobile.Core.ValviVioService;
 using System.Net.Http;
 using Newtonsoft.Json;
-using ValviVio.Mobile.Core.ValviVioService.ServiceComputer;
-using ValviVio.Mobile.Core.ValviVioService.DataAccess.ORMDataAccess;
-using ValviVio.Mobile.Core.ValviVioService.DevicePanel;
 using FFImageLoading.Transformations;
 using ValviVio.Mobile.Core.Views.UserControls;
 
 namespace ValviVio.Mobile.Core.Views.FileExplorer
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class FavoritesPage : ContentPage
 	{
-		public FavoritesPage()
-		{
-			InitializeComponent();
-		}
-
 		private DataTemplate CreateFavoriteItemTemplate()
 		{
 			// The factory runs once per cell the list creates, so each row gets its own labels and

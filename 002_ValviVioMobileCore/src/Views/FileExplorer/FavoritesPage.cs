@@ -28,15 +28,15 @@ namespace ValviVio.Mobile.Core.Views.FileExplorer
 			resources.Add("tintConverter", new ActivatedSubMenuFileExplorerConverter());
 
 			var fileTemplate = new DataTemplate();
-			((IDataTemplate)fileTemplate).LoadTemplate = new al { parentValues = new object[] { fileTemplate, resources, this }, root = this }.LoadDataTemplate;
+			((IDataTemplate)fileTemplate).LoadTemplate = new FavoriteFileTemplate { parentValues = new object[] { fileTemplate, resources, this }, root = this }.LoadDataTemplate;
 			resources.Add("FileExplorerFileTemplate", fileTemplate);
 
 			var siteTemplate = new DataTemplate();
-			((IDataTemplate)siteTemplate).LoadTemplate = new am { parentValues = new object[] { siteTemplate, resources, this }, root = this }.LoadDataTemplate;
+			((IDataTemplate)siteTemplate).LoadTemplate = new FavoriteSiteTemplate { parentValues = new object[] { siteTemplate, resources, this }, root = this }.LoadDataTemplate;
 			resources.Add("SiteTemplate", siteTemplate);
 
 			var sharedFolderTemplate = new DataTemplate();
-			((IDataTemplate)sharedFolderTemplate).LoadTemplate = new an { parentValues = new object[] { sharedFolderTemplate, resources, this }, root = this }.LoadDataTemplate;
+			((IDataTemplate)sharedFolderTemplate).LoadTemplate = new AdditionalTemplate { parentValues = new object[] { sharedFolderTemplate, resources, this }, root = this }.LoadDataTemplate;
 			resources.Add("SharedFolderTemplate", sharedFolderTemplate);
 
 			var templateSelector = new FileExplorerItemTemplateSelector
@@ -103,7 +103,7 @@ namespace ValviVio.Mobile.Core.Views.FileExplorer
 			}
 
 			SetValue(ViewModelLocator.AutoWireViewModelProperty, true);
-			SetBinding(Page.TitleProperty, "Title");
+			this.SetBinding(Page.TitleProperty, "Title");
 
 			var menuButton = new ToolbarItem { AutomationId = "FavoritesPage_MenuBtn" };
 			menuButton.SetBinding(MenuItem.CommandProperty, "ShowMenuCmd");
@@ -124,7 +124,7 @@ namespace ValviVio.Mobile.Core.Views.FileExplorer
 			var folderOptions = new AbsoluteLayout
 			{
 				Margin = new Thickness(0d, 5d, 0d, 0d),
-				HeightRequest = (double)FindResource("FolderFileOption"),
+				HeightRequest = (double)(OnPlatform<double>)FindResource("FolderFileOption"),
 				VerticalOptions = LayoutOptions.Start
 			};
 			folderOptions.SetBinding(VisualElement.IsVisibleProperty, "IsMyFolder");

@@ -1,4 +1,4 @@
-using ValviVio.Mobile.Core.ViewModels.Explorer;
+using ValviVio.Mobile.Core.ViewModels.FileExplorer;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

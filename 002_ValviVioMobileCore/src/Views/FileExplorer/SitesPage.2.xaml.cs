@@ -8,20 +8,13 @@ namespace ValviVio.Mobile.Core.Views.FileExplorer
 {
     public partial class SitesPage : ContentPage
     {
-        #region Constructor
-        public SitesPage()
-        {
-            InitializeComponent();
-        }
-        #endregion
-
         private void InitializeComponent()
         {
             var folderLabelConverter = new FolderTypeLabelSelectedConverter();
             var folderBoxConverter = new FolderTypeBoxSelectedConverter();
-            var fileExplorerFileTemplate = new DataTemplate(typeof(FileExplorerItemView));
-            var siteTemplate = new DataTemplate(typeof(SitesLineWithImagePic));
-            var sharedFolderTemplate = new DataTemplate(typeof(SharedFolderLinePic));
+            var fileExplorerFileTemplate = CreateFileItemTemplate();
+            var siteTemplate = CreateSiteItemTemplate();
+            var sharedFolderTemplate = new DataTemplate(new SiteCellTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
             var itemTemplateSelector = new FileExplorerItemTemplateSelector
             {
                 FileExplorerFileTemplate = fileExplorerFileTemplate,
@@ -31,7 +24,7 @@ namespace ValviVio.Mobile.Core.Views.FileExplorer
 
             ViewModelLocator.SetAutoWireViewModel(this, true);
 
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
 
             ToolbarItem item = new ToolbarItem();
             item.SetBinding(ToolbarItem.CommandProperty, "ShowMenuCmd");
@@ -185,12 +178,12 @@ namespace ValviVio.Mobile.Core.Views.FileExplorer
                             },
                             Bind(new AbsoluteLayout
                             {
-                                HeightRequest = (double)Application.Current.Resources["FolderFileOption"],
+                                HeightRequest = (double)(OnPlatform<double>)Application.Current.Resources["FolderFileOption"],
                                 VerticalOptions=LayoutOptions.Start,
                                 Children=
                                 {
                                     Place(new Grid{
-                                        HeightRequest= (double)Application.Current.Resources["FolderFileOption"],
+                                        HeightRequest= (double)(OnPlatform<double>)Application.Current.Resources["FolderFileOption"],
                                         ColumnSpacing=0d,
                                         Children={
                                             InColumn(CreateExplorerButton("_DeleteFileButton", "\ue92e", "DeleteFolderCmd", "OneIsSelected"), 0),

@@ -8,6 +8,8 @@ namespace ValviVio.Mobile.Core.Views.FileExplorer
     {
         private sealed partial class SiteCellTemplate
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one row: a horizontal layout holding the SitePic label and the Name label,
             /// wrapped in a ViewCell, which is returned as object for the data template.

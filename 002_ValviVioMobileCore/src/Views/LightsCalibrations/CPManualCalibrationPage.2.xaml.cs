@@ -9,7 +9,6 @@ using CarouselView.FormsPlugin.Abstractions;
 
 namespace ValviVio.Mobile.Core.Views.LightsCalibrations
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CPManualCalibrationPage : ContentPage
     {
         /// <summary>
@@ -25,15 +24,15 @@ namespace ValviVio.Mobile.Core.Views.LightsCalibrations
             var colorConverter = new ProgressionCalibrationConverter();
             resources.Add("ColorConverter", colorConverter);
 
-            var detectionTemplate = new DataTemplate(LoadDetectionTemplate);
+            var detectionTemplate = CreateDeviceDetectionTemplate();
             resources.Add("DetectionTemplate", detectionTemplate);
             var measurementsTemplate = new DataTemplate(LoadMeasurementsTemplate);
             resources.Add("MeasurementsTemplate", measurementsTemplate);
-            var lightsTemplate = new DataTemplate(LoadLightsTemplate);
+            var lightsTemplate = CreateLightSettingsTemplate();
             resources.Add("LightsTemplate", lightsTemplate);
-            var instructionsTemplate = new DataTemplate(LoadInstructionsTemplate);
+            var instructionsTemplate = CreateCalibrationStepTemplate();
             resources.Add("InstructionsTemplate", instructionsTemplate);
-            var cpMeasurementTemplate = new DataTemplate(LoadCPMeasurementTemplate);
+            var cpMeasurementTemplate = CreateCPMeasurementTemplate();
             resources.Add("CPMeasurementTemplate", cpMeasurementTemplate);
 
             var itemTemplateSelector = new ManualCalibrationItemSelector

@@ -5,14 +5,8 @@ using ValviVio.Mobile.Core.Services;
 
 namespace ValviVio.Mobile.Core.Views.LightsCalibrations
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CPManualCalibrationPage : ContentPage
 	{
-		public CPManualCalibrationPage ()
-		{
-			InitializeComponent ();
-		}
-
 		private DataTemplate CreateDeviceDetectionTemplate ()
 		{
 			// The factory runs on every instantiation, so each use of the template gets its own
@@ -63,13 +57,6 @@ namespace ValviVio.Mobile.Core.Views.LightsCalibrations
 
 				return layout;
 			});
-		}
-
-		private static string Translate (string key)
-		{
-			// ProvideValue is called with no service provider, so this only works while
-			// TranslateExtension ignores it. A non-string result throws on the cast.
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
 		}
 	}
 }

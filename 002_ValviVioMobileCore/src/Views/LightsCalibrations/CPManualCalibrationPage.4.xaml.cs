@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ValviVio.Mobile.Core.Views.LightsCalibrations
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CPManualCalibrationPage : ContentPage
     {
         private CPManualCalibrationViewModel _viewModel;
@@ -134,12 +133,6 @@ namespace ValviVio.Mobile.Core.Views.LightsCalibrations
             };
             trigger.Setters.Add(new Setter { Property = VisualElement.IsEnabledProperty, Value = false });
             return trigger;
-        }
-
-        private static string Translate(string key)
-        {
-            // Called with no service provider, so the extension must resolve the key without one.
-            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private Color GetResourceColor(string key)

@@ -1,6 +1,5 @@
 using ValviVio.Mobile.Core.Services;
 using ValviVio.Mobile.Core.ViewModels;
-using ValviVio.Mobile.Core.ViewModels.CP;
 using ValviVio.Mobile.Services.Models;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
@@ -8,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ValviVio.Mobile.Core.Views.LightsCalibrations
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class CPManualCalibrationPage : ContentPage
 	{
 		private DataTemplate CreateLightSettingsTemplate()

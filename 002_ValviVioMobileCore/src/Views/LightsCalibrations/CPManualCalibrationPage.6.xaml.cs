@@ -11,14 +11,10 @@ using CarouselView.FormsPlugin.Abstractions;
 
 using NS.Common.Xamarin.Forms.ViewModels;
 using ValviVio.Mobile.Core.Services;
-using NS.Common.Xamarin.Forms.Parse.Models;
-using NS.Common.Xamarin.Forms.Converters;
-using ValviVio.Mobile.Core.Services.Contract;
 using ValviVio.Mobile.Core.Views.LightsCalibrations.ManualCalibrations;
 
 namespace ValviVio.Mobile.Core.Views.LightsCalibrations
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CPManualCalibrationPage : ContentPage
     {
         private DataTemplate CreateCalibrationStepTemplate()

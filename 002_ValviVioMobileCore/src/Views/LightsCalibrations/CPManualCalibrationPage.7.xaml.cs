@@ -7,17 +7,14 @@ using Xamarin.Forms.Xaml;
 
 namespace ValviVio.Mobile.Core.Views.LightsCalibrations
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CPManualCalibrationPage : ContentPage
     {
-        public CPManualCalibrationPage()
+        private DataTemplate CreateCPMeasurementTemplate()
         {
-            InitializeComponent();
-
             // The factory builds a fresh cell view for each item. Translated texts and colours are
             // resolved once per created cell. They do not follow later culture or resource
             // changes.
-            ListView.ItemTemplate = new NSDataTemplate(() =>
+            return new NSDataTemplate(() =>
             {
                 var root = new StackLayout
                 {
@@ -87,9 +84,11 @@ namespace ValviVio.Mobile.Core.Views.LightsCalibrations
 
                 return root;
             });
-
+#if false // another page's handlers: IManualCalibrationViewModel is in no file and this page has no ListView
             ListView.ItemSelected += OnClainSelect;
+#endif
         }
+#if false
 
         /// <summary>
         /// Forwards a selection only when the selected item is itself an IEnumerable&lt;object&gt;.
@@ -118,5 +117,6 @@ namespace ValviVio.Mobile.Core.Views.LightsCalibrations
             viewModel.ValueChangedCommand.ExecuteAsync();
 #pragma warning restore CS4014
         }
+#endif
     }
 }

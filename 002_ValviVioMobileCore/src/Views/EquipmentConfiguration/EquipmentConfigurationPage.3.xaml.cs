@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
-{
-    public partial class EquipmentConfigurationPage : ContentPage
-    {
-    }
-}
