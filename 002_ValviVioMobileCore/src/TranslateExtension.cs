@@ -9,7 +9,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Application = ValviVio.Mobile.Services.Models.Translation.Application;
 
-namespace ValviVio.Mobile.Core
+namespace ValviVio.Mobile.Core.Services
 {
     /// <summary>
     /// XAML markup extension, for example {Translate Key}. It uses the same file-then-resource

@@ -1,5 +1,3 @@
-using ValviVio.Mobile.Core.ViewModels.Dali;
-using ValviVio.Mobile.Core.ViewModels.Devices;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using ValviVio.Mobile.Core.ViewModels.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
