@@ -1,5 +1,4 @@
 using NS.Common.Xamarin.Forms.Core;
-using NS.Common.Xamarin.Forms.Services.DataService;
 using NS.Common.Xamarin.Forms.Services.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -8,7 +7,6 @@ using ValviVio.Mobile.Core.Views.FileExplorer;
 using ValviVio.Mobile.Core.ViewModels;
 using Xamarin.Forms.Internals;
 using ValviVio.Mobile.Services.Services.Ble;
-using NS.Common.Xamarin.Services.UpdateService;
 using System;
 using ValviVio.Mobile.Services.Services;
 

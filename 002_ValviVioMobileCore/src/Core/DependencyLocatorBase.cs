@@ -8,7 +8,6 @@ using ValviVio.Mobile.Core.ViewModels.LightsCalibrations;
 using ValviVio.Mobile.Core.ViewModels.LightsCalibrations.AutomaticCalibrations;
 using ValviVio.Mobile.Core.ViewModels.LightsCalibrations.ManualCalibrations;
 using ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.Qualification;
-using ValviVio.Mobile.Core.ViewModels.SmartTool;
 using ValviVio.Mobile.Services.Services;
 using ValviVio.Mobile.Services.Services.Ble;
 using ValviVio.Mobile.Services.Services.Ble.Bootloader;
@@ -23,14 +22,12 @@ using NS.Common.Xamarin.Forms.Core;
 using NS.Common.Xamarin.Forms.Services.Dialog;
 using NS.Common.Xamarin.Forms.Services.Navigation;
 using System;
-using ValviVio.Mobile.Core.Services.CheckGatewayVersionServices;
 using ValviVio.Mobile.Core.ViewModels.Bootloader;
 using ValviVio.Mobile.Services.Services.Battery;
 using ValviVio.Mobile.Core.ViewModels.Tutoriel;
 using ValviVio.Mobile.Core.ViewModels.DirectAddressing;
 using ValviVio.Mobile.Services.Services.DirectAddressing;
 using ValviVio.Mobile.Services.Services.TimeScheduler;
-using ValviVio.Mobile.Core.ViewModels.Dali;
 using ValviVio.Mobile.Services.Services.User;
 using ValviVio.Mobile.Services.Services.Archive;
 using Xamarin.Forms;
@@ -133,7 +130,6 @@ namespace ValviVio.Mobile.Core.Core
             serviceCollection.AddTransient<MenuViewModel>();
             serviceCollection.AddTransient<MenuItemViewModel>();
 
-            serviceCollection.AddTransient<AboutViewModel>();
 
 
             serviceCollection.AddTransient<EquipmentConfigurationViewModel>();

@@ -8,7 +8,7 @@ namespace ValviVio.Mobile.Core.Helpers
     /// </summary>
     public static class FormattedText
     {
-        public static FormattedString ImageWithText(int sizeImage, char image, string customFont, int sizeText, string text)
+        public static FormattedString ImageWithText(int sizeImage, char image, string customFont, int sizeText = 0, string text = "")
         {
             try
             {

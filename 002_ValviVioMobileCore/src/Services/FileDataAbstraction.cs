@@ -1,5 +1,5 @@
 using ValviVio.Mobile.Services.Services.FileExplorer;
-using Plugin.FilePicker.Abstractions;
+using FileData = Plugin.FilePicker.Abstractions.FileData;
 using System.IO;
 
 namespace ValviVio.Mobile.Core.Services

@@ -1,6 +1,6 @@
 using ValviVio.Mobile.Services.Services.FileExplorer;
 using Plugin.FilePicker;
-using Plugin.FilePicker.Abstractions;
+using FileData = Plugin.FilePicker.Abstractions.FileData;
 using System;
 using System.Threading.Tasks;
 

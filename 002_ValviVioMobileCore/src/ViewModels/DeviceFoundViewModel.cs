@@ -120,7 +120,7 @@ namespace ValviVio.Mobile.Core.ViewModels
             // A failed laser command is only logged, so the product details still load.
             try
             {
-                await _bleMessagingService.SendLaserMessage(Laser.Off, false);
+                await _bleMessagingService.SendLaserMessage(Laser.LaserOff, false);
             }
             catch (Exception)
             {
@@ -159,7 +159,7 @@ namespace ValviVio.Mobile.Core.ViewModels
         {
             try
             {
-                await _bleMessagingService.SendLaserMessage(Laser.Off, false);
+                await _bleMessagingService.SendLaserMessage(Laser.LaserOff, false);
             }
             catch (Exception)
             {
@@ -174,7 +174,7 @@ namespace ValviVio.Mobile.Core.ViewModels
             {
                 // This call is not awaited, so the catch only covers a synchronous throw. Closing
                 // then re-runs the scan screen's load if that screen is the current modal.
-                _bleMessagingService.SendLaserMessage(Laser.Off, false);
+                _bleMessagingService.SendLaserMessage(Laser.LaserOff, false);
             }
             catch (Exception)
             {
@@ -191,7 +191,7 @@ namespace ValviVio.Mobile.Core.ViewModels
                 // The scan button laser is not switched on for the Volets application.
                 if (_equipmentService.CurrentApplicationKey != ApplicationKey.Volets)
                 {
-                    await _bleMessagingService.SendLaserMessage(Laser.ScanButtonOn, false);
+                    await _bleMessagingService.SendLaserMessage(Laser.LaserOn, false);
                 }
             }
             catch (Exception)

@@ -203,7 +203,7 @@ namespace ValviVio.Mobile.Core.ViewModels
         {
             // Returns an empty string when no favourite gateway name is stored, and Build then
             // preselects nothing.
-            if (!_storageService.TryRead(nameof(Tokens.GatewayName), out string favouriteGatewayName))
+            if (!_storageService.TryRead(StorageKey.GatewayName, out string favouriteGatewayName))
             {
                 return string.Empty;
             }

@@ -212,7 +212,7 @@ namespace ValviVio.Mobile.Core.ViewModels
 
         private async Task SetPPAndCheck()
         {
-            await SetConfiguration(SmartToolConfigurations.PP);
+            await SetConfiguration(SmartToolConfigurations.preprod);
         }
 
         /// <summary>
@@ -232,13 +232,13 @@ namespace ValviVio.Mobile.Core.ViewModels
         private void SetSmartToolsInfos(SmartToolConfigurations config)
         {
             // Neither flag is true for any configuration other than PP or INT.
-            IsPP = config.Equals(SmartToolConfigurations.PP);
-            IsInt = config.Equals(SmartToolConfigurations.INT);
+            IsPP = config.Equals(SmartToolConfigurations.preprod);
+            IsInt = config.Equals(SmartToolConfigurations.@int);
         }
 
         private async Task SetIntAndCheck()
         {
-            await SetConfiguration(SmartToolConfigurations.INT);
+            await SetConfiguration(SmartToolConfigurations.@int);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace ValviVio.Mobile.Core.ViewModels
 
             ToBlackboardCmd = new Command(async () => await IncludeIn(DaliLocation.Blackboard));
             ToCorridorCmd = new Command(async () => await IncludeIn(DaliLocation.Corridor));
-            ToWindowCmd = new Command(async () => await IncludeIn(DaliLocation.Window));
+            ToWindowCmd = new Command(async () => await IncludeIn(DaliLocation.Windows));
             ExcludeCmd = new Command(async () => await Exclude());
 
             CloseCmd = new Command(async () => await Close());
@@ -163,11 +163,11 @@ namespace ValviVio.Mobile.Core.ViewModels
             NbWindow = _daliService.CountWindow.ToString();
 
             // When the location is one of these four values, exactly one flag is true.
-            // DaliLocation.None maps to the excluded state.
+            // DaliLocation.Exclude maps to the excluded state.
             CurrentIsBlackboard = _daliService.CurrentDaliLocation.Equals(DaliLocation.Blackboard);
             CurrentIsCorridor = _daliService.CurrentDaliLocation.Equals(DaliLocation.Corridor);
-            CurrentIsWindow = _daliService.CurrentDaliLocation.Equals(DaliLocation.Window);
-            CurrentIsExclude = _daliService.CurrentDaliLocation.Equals(DaliLocation.None);
+            CurrentIsWindow = _daliService.CurrentDaliLocation.Equals(DaliLocation.Windows);
+            CurrentIsExclude = _daliService.CurrentDaliLocation.Equals(DaliLocation.Exclude);
         }
 
         /// <summary>

@@ -252,7 +252,7 @@ namespace ValviVio.Mobile.Core.ViewModels
             if (_bleService.IsConnected)
             {
                 MenuItems = new List<MenuItemViewModel> {
-                  new MenuItemViewModel(){ IconSource = "e907", Title = AppResources.MenuLightsCab,TargetViewModelType=typeof(Core.ViewModels.LightsCalibrations.LightsCalibrationViewModel)},
+                  new MenuItemViewModel(){ IconSource = "e907", Title = AppResources.MenuLightsCab,TargetViewModelType=typeof(LightsCalibrations.LightsCalibrationViewModel)},
                 };
 
                 MenuItems.Add(new MenuItemViewModel() { IconSource = "e905", Title = AppResources.BlockAddressing, TargetViewModelType = typeof(SelectAddressingViewModel) });
@@ -284,8 +284,8 @@ namespace ValviVio.Mobile.Core.ViewModels
             IsLow = false;
 
             InfraredValue = AppResources.InfraredMedium;
-            _irPowerService.SetIRPower(IRPower.Medium, true);
-            ComputeGatewayIRLevelTraduction(IRPower.Medium);
+            _irPowerService.SetIRPower(IRPower.Normal, true);
+            ComputeGatewayIRLevelTraduction(IRPower.Normal);
         }
 
         private void SetLowInfrared(object obj)
@@ -472,7 +472,7 @@ namespace ValviVio.Mobile.Core.ViewModels
                     IsLow = true;
                     InfraredValue = AppResources.InfraredLow;
                     break;
-                case IRPower.Medium:
+                case IRPower.Normal:
                     IsMedium = true;
                     InfraredValue = AppResources.InfraredMedium;
                     break;
@@ -517,7 +517,7 @@ namespace ValviVio.Mobile.Core.ViewModels
             // preference.
             if (!isLaserModeOn && _bleService.IsConnected)
             {
-                _bleMessagingService.SendLaserMessage(Laser.Off, true);
+                _bleMessagingService.SendLaserMessage(Laser.LaserOff, true);
             }
         }
 

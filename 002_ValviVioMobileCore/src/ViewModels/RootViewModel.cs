@@ -119,7 +119,7 @@ namespace ValviVio.Mobile.Core.ViewModels
                 // The laser-off frame is sent only after the delay. A send failure is swallowed so
                 // a slow device does not break the connection flow.
                 await Task.Delay(deviceInitializationDelay);
-                try { await _bleMessagingService.SendLaserMessage(Laser.Off, true); } catch (Exception) { }
+                try { await _bleMessagingService.SendLaserMessage(Laser.LaserOff, true); } catch (Exception) { }
             }
         }
 

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ValviVio.Mobile.Core.Extensions;
-using ValviVio.Mobile.Services.CrossCutting;
 using ValviVio.Mobile.Services.Enums.Frames;
-using ValviVio.Mobile.Services.Extensions;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.CP;
+using ValviVio.Mobile.Services.Models.Frames;
 using ValviVio.Mobile.Services.Services;
 using ValviVio.Mobile.Services.Services.Ble;
 using ValviVio.Mobile.Services.Services.EquipmentConfiguration;
@@ -26,7 +24,7 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
             // carries on.
             try //Start laser for CP upload
             {
-                await BleMessagingService.SendLaserMessage(Laser.On, false);
+                await BleMessagingService.SendLaserMessage(Laser.LaserOn, false);
             }
             catch(Exception)
             {
@@ -38,7 +36,7 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
         {
             // The returned task is not awaited, so Dispose returns without waiting for the
             // laser-off message.
-            BleMessagingService.SendLaserMessage(Laser.Off, false);
+            BleMessagingService.SendLaserMessage(Laser.LaserOff, false);
         }
 
         /// <summary>
@@ -84,7 +82,7 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
                 {
                     var cpMessage = await BleMessagingService.RequestCpParameter(Convert.ToByte(param.TableIndex), Convert.ToByte(param.ByteOffset));
                     progressionWatcher?.OneStepCompleted();
-                    EquipmentConfigurationService.TryReadAndAffectValue(new CPParameter { DataType = param.DataType.ToString(), Name = param.Name, BitOffset = param.BitOffset, BitWidth = param.BitWidth, Max = param.Max}, cpMessage.Payload);
+                    EquipmentConfigurationService.TryReadAndAffectValue(new CPParameter { DataType = param.DataType.ToString(), Name = param.Name, BitOffset = param.BitOffset, BitWidth = param.BitWidth, Max = param.Max}, (IReadableByteContent)cpMessage.Payload);
                     onParameterChanged.Invoke(param);
                     progressionWatcher?.OneStepCompleted();
                 }

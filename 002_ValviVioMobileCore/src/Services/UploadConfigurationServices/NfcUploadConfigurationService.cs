@@ -109,7 +109,7 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
             {
                 // In single mode the device must be the exact product chosen earlier; in bulk mode
                 // any compliant reference is accepted.
-                NfcProductIdentification nfcprod = await NfcCommunicationService.RequestUIIDNFC(_nfcUploadTransaction);
+                string nfcprod = await NfcCommunicationService.RequestUIIDNFC(_nfcUploadTransaction);
                 if (nfcprod.Equals(EquipmentConfigurationService.CurrentNFCProductUiid))
                     return string.Empty;
                 return ResourceService.GetTranslationFromKey("ProductIdIsNotTheSame");

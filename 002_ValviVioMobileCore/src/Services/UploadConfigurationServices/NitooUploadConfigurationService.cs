@@ -8,7 +8,6 @@ using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nitoo;
 using ValviVio.Mobile.Services.Models.Frames;
 using ValviVio.Mobile.Services.Services;
 using ValviVio.Mobile.Services.Services.Ble;
-using ValviVio.Mobile.Services.Services.ValvivioF;
 using ValviVio.Mobile.Services.Services.EquipmentConfiguration;
 using ValviVio.Mobile.Services.Services.TimeScheduler;
 
@@ -32,7 +31,7 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
             try
             {
                 // A laser failure is only logged so the upload can still go ahead.
-                await BleMessagingService.SendLaserMessage(Laser.On, false);
+                await BleMessagingService.SendLaserMessage(Laser.LaserOn, false);
             }
             catch (Exception)
             {
@@ -43,7 +42,7 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
         public override void Dispose()
         {
             // Not awaited, so Dispose returns before the laser-off message has been sent.
-            BleMessagingService.SendLaserMessage(Laser.Off, false);
+            BleMessagingService.SendLaserMessage(Laser.LaserOff, false);
         }
 
         public override async Task SendChangedParameters(List<Parameter> changedParameters, IProgressionWatcher progressionWatcher)
@@ -54,11 +53,11 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
             {
                 try
                 {
-                    if (s.DataType.Equals(DataType.DTString))
+                    if (s.DataType.Equals(DataType.DT_dictionary_plus))
                     {
                         await BleMessagingService.WriteNitooParameterEeprom(ParameterHelper.MakeWriteCommand(s), ValviVio.Mobile.Services.Helpers.ParameterHelper.GetEepromValue(s));
                     }
-                    else if (s.DataType.Equals(DataType.DTTime))
+                    else if (s.DataType.Equals(DataType.DT_time_scheduling))
                     {
                         // The stored value is parsed as a date and turned into a time span; only
                         // hours, minutes and seconds are sent, one byte each.
@@ -122,7 +121,7 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
                             nitooMessage = await BleMessagingService.RequestNitooParameter(ParameterHelper.MakeReadCommand(param));
                         }
                         progressionWatcher?.OneStepCompleted();
-                        EquipmentConfigurationService.TryReadAndAffectValue(nitooParam, nitooMessage.Payload);
+                        EquipmentConfigurationService.TryReadAndAffectValue(nitooParam, (IReadableByteContent)nitooMessage.Payload);
                     }
                     onParameterChanged.Invoke(param);
                     progressionWatcher?.OneStepCompleted();
@@ -146,7 +145,7 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
             if (!EquipmentConfigurationService.CurrentNitooVariantCode.HasValue) return ResourceService.GetTranslationFromKey("NotCompliantReferenceError");
             try
             {
-                (string productId, ECUVersion ecuVersion) = await BleMessagingService.RequestNitooReference(EquipmentConfigurationService.CurrentNitooVariantCode.Value);
+                (string productId, string ecuVersion) = await BleMessagingService.RequestNitooReference(EquipmentConfigurationService.CurrentNitooVariantCode.Value);
                 // Only the product id is compared; the ECU version is ignored.
                 return productId == EquipmentConfigurationService.CurrentProductReference ? string.Empty : ResourceService.GetTranslationFromKey("NotCompliantReferenceError");
             }

@@ -35,11 +35,11 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
 
             switch (applicationKey)
             {
-                case ApplicationKey.ValvivioF:
+                case ApplicationKey.IrCP:
                     // ValvivioF needs neither the time scheduler nor the bulk flag.
                     service =  new CPUploadConfigurationService(_equipmentConfigurationService, _bleMessagingService, _nfcCommunicationService, _resourceService);
                     break;
-                case ApplicationKey.Nitoo:
+                case ApplicationKey.IrNitoo:
                     service = new NitooUploadConfigurationService(_equipmentConfigurationService, _bleMessagingService, _nfcCommunicationService, _resourceService, _timeSchedulerService);
                     break;
                 case ApplicationKey.Nfc:

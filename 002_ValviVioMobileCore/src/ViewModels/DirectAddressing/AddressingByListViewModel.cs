@@ -262,7 +262,7 @@ namespace ValviVio.Mobile.Core.ViewModels.DirectAddressing
         {
             _navigationService.NavigateToAsync<SitesViewModel>(new Dictionary<string, object>
             {
-                { "SaveAsConfiguration", MenuConfigurationAction.SaveBAESFileAs},
+                { "SaveAsConfiguration", MenuConfigurationAction.Bclu},
                 { "FileName", GetFileName() }
             }, false);
         }

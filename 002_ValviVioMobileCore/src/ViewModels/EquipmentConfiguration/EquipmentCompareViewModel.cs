@@ -1,4 +1,3 @@
-using ValviVio.Mobile.Services.Helpers.EquipmentConfiguration;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
 using ValviVio.Mobile.Services.Services;
 using ValviVio.Mobile.Services.Services.Ble;
@@ -168,8 +167,8 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             if (comparedParameterViewModel == null)
                 return;
             initialParameterViewModel.ComparedValue = comparedParameterViewModel.Value.ToString();
-            // The second value is copied only for ListValue2 parameters.
-            if (comparedParameterViewModel.Parameter.DataType == DataType.ListValue2)
+            // The second value is copied only for battery parameters.
+            if (comparedParameterViewModel.Parameter.DataType == DataType.DT_battery_infos)
                 initialParameterViewModel.ComparedValue2 = comparedParameterViewModel.Value2;
         }
 

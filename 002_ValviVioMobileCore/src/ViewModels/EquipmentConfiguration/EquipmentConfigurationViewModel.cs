@@ -5,11 +5,9 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
-using CarouselView.FormsPlugin.Abstractions;
 using ValviVio.Mobile.Core.MultilingualResources;
 using ValviVio.Mobile.Core.Services;
 using ValviVio.Mobile.Core.ViewModels.FileExplorer;
-using ValviVio.Mobile.Core.ViewModels.Stockeur;
 using ValviVio.Mobile.Services.CustomExceptions;
 using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Models.Baes;
@@ -370,7 +368,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                 }
                 finally
                 {
-                    await _bleMessagingService.SendLaserMessage(ValviVio.Mobile.Services.Enums.Frames.Laser.Off, false);
+                    await _bleMessagingService.SendLaserMessage(ValviVio.Mobile.Services.Enums.Frames.Laser.LaserOff, false);
                 }
             }
             Title = await EquipmentConfigurationService.GetProductDesignation();
@@ -404,7 +402,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                     
                     
                     
-                    DealChildSpecificVisibility(_knownParentChildRelationship.Single(l=>l.Key==_));
+                    DealChildVisibility(_knownParentChildRelationship.Single(l=>l.Key==_));
                     
                 });
             }
@@ -451,7 +449,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             // The DCM1164V1 application never gets the laser on message.
             if (!EquipmentConfigurationService.CurrentApplicationKey.Equals(ApplicationKey.DCM1164V1))
             {
-                await _bleMessagingService.SendLaserMessage(ValviVio.Mobile.Services.Enums.Frames.Laser.On, false);
+                await _bleMessagingService.SendLaserMessage(ValviVio.Mobile.Services.Enums.Frames.Laser.LaserOn, false);
             }
         }
 
@@ -657,7 +655,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                     {
                         EquipmentConfigurationService.RemoveParameter(parameter.Name);
                     }
-                    else if (EquipmentConfigurationService.TryReadValue(parameter, read.Payload, out string value))
+                    else if (EquipmentConfigurationService.TryReadValue(parameter, (IReadableByteContent)read.Payload, out string value))
                     {
                         requestParameters.Add(parameter.Name, value);
                     }
@@ -693,7 +691,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                     }
                     var read = await _bleMessagingService.RequestCpParameter(Convert.ToByte(parameter.Table), Convert.ToByte(parameter.ByteOffset));
                     string value;
-                    if (EquipmentConfigurationService.TryReadValue(parameter, read.Payload, out value))
+                    if (EquipmentConfigurationService.TryReadValue(parameter, (IReadableByteContent)read.Payload, out value))
                     {
                         requestParameters.Add(parameter.Name, value);
                     }
@@ -823,7 +821,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             {
                 if (keyValuePair.Key.Contains("&"))
                 {
-                    DealChildSpecificVisibility(keyValuePair);
+                    DealChildVisibility(keyValuePair);
                 }
                 else
                 {
@@ -976,7 +974,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
         {
             switch (action)
             {
-                case MenuConfigurationAction.Ressources:
+                case MenuConfigurationAction.Information:
                     ShowReferenceInformation();
                     break;
                 case MenuConfigurationAction.Reset:
@@ -991,7 +989,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                     });
                     break;
 
-                case MenuConfigurationAction.UploadParameters:
+                case MenuConfigurationAction.LoadParameters:
                     NavigationService.NavigateToAsync<SitesViewModel>();
                     NavigationService.RemoveStackRangeFromIndex(typeof(ScanProductViewModel), false);
                     break;
@@ -1002,7 +1000,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
 
                     SaveFile();
                     break;
-                case MenuConfigurationAction.CreateMacro:
+                case MenuConfigurationAction.Macro:
                     SetMacroModeOn();
                     break;
                 case MenuConfigurationAction.ImportFile:
@@ -1054,7 +1052,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             {
                 string jsonDefinition = JsonConvert.SerializeObject(new ArchiveDefinition()
                 {
-                    FileLevel = ConfigurationDeepness.equipment
+                    FileLevel = ConfigurationDeepness.All
                 });
                 File.WriteAllText(Path.Combine(fullPath, "definition.json"), jsonDefinition);
             }
@@ -1166,7 +1164,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                 {
                     IconSource = "e929",
                     Title = _resourceService.GetTranslationFromKey("Informations"),
-                    Action = MenuConfigurationAction.Ressources
+                    Action = MenuConfigurationAction.Information
                 },
                 new MenuConfigurationItemViewModel()
                 {
@@ -1179,9 +1177,9 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                 new MenuConfigurationItemViewModel()
                     {IconSource = "e92c", Title = _resourceService.GetTranslationFromKey("SaveConf"), Action = MenuConfigurationAction.SaveAs},
                 new MenuConfigurationItemViewModel()
-                    {IconSource = "e906", Title = _resourceService.GetTranslationFromKey("SaveMacro"), Action = MenuConfigurationAction.CreateMacro},
+                    {IconSource = "e906", Title = _resourceService.GetTranslationFromKey("SaveMacro"), Action = MenuConfigurationAction.Macro},
                 new MenuConfigurationItemViewModel()
-                    {IconSource = "e91e", Title = _resourceService.GetTranslationFromKey("LoadParameters"), Action = MenuConfigurationAction.UploadParameters}
+                    {IconSource = "e91e", Title = _resourceService.GetTranslationFromKey("LoadParameters"), Action = MenuConfigurationAction.LoadParameters}
             };
         }
 
@@ -1251,7 +1249,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             NavigationService.NavigateToAsync<FavoritesViewModel>(new Dictionary<string, object>()
             {
                 {
-                    "SaveAsConfiguration", MenuConfigurationAction.CreateMacro
+                    "SaveAsConfiguration", MenuConfigurationAction.Macro
                 }
             }, isModal: true, isRootPage: false);
         }

@@ -54,19 +54,20 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             Title2 = ComputeSecondTitle(parameter.DataType);
             switch (parameter.DataType)
             {
-                case DataType.Bool:
-                case DataType.Bool2:
-                case DataType.Bool3:
-                case DataType.Bool4:
-                case DataType.Bool5:
-                case DataType.Bool6:
-                case DataType.Bool7:
-                case DataType.Bool8:
-                case DataType.Bool9:
-                case DataType.Bool10:
-                case DataType.Bool11:
-                case DataType.Bool12:
-                case DataType.NitooNumericBinary:
+                case DataType.DT_1_bit_switch:
+                case DataType.DT_1_bit_boolean:
+                case DataType.DT_1_bit_enable:
+                case DataType.DT_1_bit_ramp:
+                case DataType.DT_1_bit_alarm:
+                case DataType.DT_1_bit_binaryValue:
+                case DataType.DT_1_bit_step:
+                case DataType.DT_1_bit_upDown:
+                case DataType.DT_1_bit_openClose:
+                case DataType.DT_1_bit_start:
+                case DataType.DT_1_bit_state:
+                case DataType.DT_1_bit_reset:
+                case DataType.DT_1_bit_occupancy:
+                case DataType.DT_switch:
                     Value = ParameterHelper.GetUIValue(Parameter);
                     // Only a value whose text parses as "True" or "False" sets the switch; any
                     // other text, such as "1", leaves it false.
@@ -75,24 +76,24 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                         _switchValue = val;
                     }
                     break;
-                case DataType.NitooBatteryLevel:
+                case DataType.DT_battery_infos:
                     // Type must be applied before level: the type text goes into Value and the
                     // level text into Value2, and the level step is skipped for battery-less
                     // devices.
                     ApplyBatteryTypeTraductions();
                     ApplyBatteryLevelTraductions();
                     break;
-                case DataType.Bitmap:
-                case DataType.Bitmap1:
-                case DataType.Bitmap2:
-                case DataType.Bitmap3:
+                case DataType.DT_8_bit_bitmap:
+                case DataType.DT_16_bit_bitmap:
+                case DataType.DT_24_bit_bitmap:
+                case DataType.DT_32_bit_bitmap:
                     Value = ComputeBitmapValue();
                     break;
                 case DataType.Identification:
                     Title = Parameter.Name;
                     Value = equipmentConfigurationService.GetIdentificationValue(Parameter);
                     break;
-                case DataType.NitooSensorsStatus:
+                case DataType.DT_sensor_status:
                     Value = _resourceService.GetTranslationFromKey("SensorStatusLink");
                     break;
                 default:
@@ -127,23 +128,23 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
 
                 switch (Parameter.DataType)
                 {
-                    case DataType.Bitmap:
-                    case DataType.Bitmap1:
-                    case DataType.Bitmap2:
-                    case DataType.Bitmap3:
+                    case DataType.DT_8_bit_bitmap:
+                    case DataType.DT_16_bit_bitmap:
+                    case DataType.DT_24_bit_bitmap:
+                    case DataType.DT_32_bit_bitmap:
                         // The incoming value is discarded here; bitmap text is always rebuilt from
                         // Parameter.Value, so Parameter.Value must already hold the new number
                         // before Value is assigned.
                         _value = ComputeBitmapValue();
                         break;
-                    case DataType.Enum:
-                    case DataType.EnumMenuItem:
-                    case DataType.EnumMenuMainItem:
-                    case DataType.AudioSource:
-                    case DataType.IntStatus:
-                    case DataType.EnumMenuMainItemFR:
-                    case DataType.EnumMenuItemFR:
-                    case DataType.TypeEquipement:
+                    case DataType.DT_2_bit_enumeration:
+                    case DataType.DT_4_bit_enumeration:
+                    case DataType.DT_8_bit_enumeration:
+                    case DataType.DT_2_bit_dictionary:
+                    case DataType.DT_4_bit_dictionary:
+                    case DataType.DT_8_bit_dictionary:
+                    case DataType.DT_dictionary:
+                    case DataType.DT_dictionary_plus:
                         // The enum key stored in the field is swapped for its translation in the
                         // current language, so after this Value no longer equals the raw key.
                         _value = _equipmentConfigurationService.GetTradForKey(_value.ToString(), AppResources.Language);
@@ -214,7 +215,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
         {
             get
             {
-                if (Parameter.DataType == DataType.NitooBatteryLevel)
+                if (Parameter.DataType == DataType.DT_battery_infos)
                 {
                     // Battery parameters carry two displayed values, type and level, so a
                     // difference in either one counts.
@@ -262,33 +263,39 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             {
                 switch (Parameter.DataType)
                 {
-                    case DataType.Enum:
-                    case DataType.EnumMenuItem:
-                    case DataType.EnumMenuMainItem:
-                    case DataType.AudioSource:
-                    case DataType.IntStatus:
-                    case DataType.EnumMenuMainItemFR:
-                    case DataType.EnumMenuItemFR:
-                    case DataType.TypeEquipement:
+                    case DataType.DT_2_bit_enumeration:
+                    case DataType.DT_4_bit_enumeration:
+                    case DataType.DT_8_bit_enumeration:
+                    case DataType.DT_2_bit_dictionary:
+                    case DataType.DT_4_bit_dictionary:
+                    case DataType.DT_8_bit_dictionary:
+                    case DataType.DT_dictionary:
+                    case DataType.DT_dictionary_plus:
                         await _navigationService.NavigateToModalAsync<DictionaryViewModel>(false);
                         break;
-                    case DataType.DoubleTimePicker:
-                    case DataType.SingleTimePicker:
-                    case DataType.SingleDatePicker:
-                    case DataType.TimePickerHour:
+                    case DataType.DT_16_bit_process_time_mst:
+                    case DataType.DT_32_bit_process_time_hms:
+                    case DataType.DT_32_bit_process_time_dhm:
+                    case DataType.DT_32_bit_process_time:
                         await _navigationService.NavigateToModalAsync<TimePickerViewModel>(Parameter, false);
                         break;
-                    case DataType.SignedInt:
-                    case DataType.UnsignedInt:
-                    case DataType.SignedShort:
-                    case DataType.UnsignedShort:
-                    case DataType.SignedLong:
-                    case DataType.UnsignedLong:
-                    case DataType.Decimal:
-                    case DataType.ShortDate:
-                    case DataType.Date:
-                    case DataType.NitooSignedInt:
-                    case DataType.NitooNumericValue:
+                    case DataType.DT_signed_integer:
+                    case DataType.DT_8_bit_signed_integer:
+                    case DataType.DT_16_bit_signed_integer:
+                    case DataType.DT_24_bit_signed_integer:
+                    case DataType.DT_32_bit_signed_integer:
+                    case DataType.DT_16_bit_float_integer:
+                    case DataType.DT_unsigned_integer:
+                    case DataType.DT_8_bit_unsigned_integer:
+                    case DataType.DT_16_bit_unsigned_integer:
+                    case DataType.DT_24_bit_unsigned_integer:
+                    case DataType.DT_32_bit_unsigned_integer:
+                    case DataType.DT_64_bit_unsigned_integer:
+                    case DataType.DT_16_bit_float:
+                    case DataType.DT_32_bit_float:
+                    case DataType.DT_64_bit_float:
+                    case DataType.DT_24_bit_date:
+                    case DataType.DT_32_bit_date:
                         // A numeric parameter uses the percentage editor only when it has a scale
                         // factor other than empty or "1", and not on UWP.
                         if (DeviceDealsPercentageViewModel() && ParameterHasFactor())
@@ -300,14 +307,12 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                             await _navigationService.NavigateToModalAsync<SignedIntViewModel>(false);
                         }
                         break;
-                    case DataType.AbsolutePercentage:
-                    case DataType.PercentageInt:
-                    case DataType.PercentageWithDecimal:
-                    case DataType.RelativePercentage:
+                    case DataType.DT_8_bit_level_light:
+                    case DataType.DT_8_bit_level_shutter:
                         await _navigationService.NavigateToModalAsync<SignedIntViewModel>(false);
                         break;
                     // Only keep on windows they are not managing correctly percentage entry
-                    case DataType.Percentage:
+                    case DataType.DT_8_bit_percentage:
                         if(DeviceDealsPercentageViewModel())
                         {
                             await _navigationService.NavigateToModalAsync<PercentageViewModel>(false);
@@ -317,26 +322,26 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                             await _navigationService.NavigateToModalAsync<SignedIntViewModel>(false);
                         }
                         break;
-                    case DataType.Bitmap:
-                    case DataType.Bitmap1:
-                    case DataType.Bitmap2:
-                    case DataType.Bitmap3:
+                    case DataType.DT_8_bit_bitmap:
+                    case DataType.DT_16_bit_bitmap:
+                    case DataType.DT_24_bit_bitmap:
+                    case DataType.DT_32_bit_bitmap:
                         await _navigationService.NavigateToModalAsync<BitmapViewModel>(false);
                         break;
-                    case DataType.ListParameter:
-                    case DataType.NitooEquipmentName:
+                    case DataType.DT_x_bit_string:
+                    case DataType.DT_112_bit_string_ascii:
                         await _navigationService.NavigateToModalAsync<StringViewModel>(false);
                         break;
-                    case DataType.Ipv4:
+                    case DataType.DT_32_ip_V4_address:
                         await _navigationService.NavigateToModalAsync<IPV4ViewModel>(false);
                         break;
-                    case DataType.Ipv6:
+                    case DataType.DT_128_ip_V6_address:
                         await _navigationService.NavigateToModalAsync<IPV6ViewModel>(false);
                         break;
-                    case DataType.TimeScheduler:
+                    case DataType.DT_time_scheduling:
                         await _navigationService.NavigateToModalAsync<TimeSchedulerViewModel>(false);
                         break;
-                    case DataType.NitooSimCode:
+                    case DataType.DT_code_sim:
                         await _navigationService.NavigateToModalAsync<CodeSIMViewModel>(false);
                         break;
                     default:
@@ -350,7 +355,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             {
                 // Read-only parameters open nothing, except sensor status, which shows its own
                 // view.
-                if (Parameter.DataType != DataType.NitooSensorsStatus)
+                if (Parameter.DataType != DataType.DT_sensor_status)
                     return;
 
                 await _navigationService.NavigateToModalAsync<SensorStatusViewModel>(false);
@@ -369,10 +374,10 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                 case BatteryType.ConstantPower:
                     Value = _resourceService.GetTranslationFromKey("ConstantPower");
                     break;
-                case BatteryType.RechargeableBattery:
+                case BatteryType.Rechargeable:
                     Value = _resourceService.GetTranslationFromKey("RechargeableBattery");
                     break;
-                case BatteryType.DisposableBattery:
+                case BatteryType.Disposable:
                     Value = _resourceService.GetTranslationFromKey("DisposableBattery");
                     break;
                 case BatteryType.BatteryLess:
@@ -396,13 +401,13 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                 case BatteryLevel.Critical:
                     Value2 = _resourceService.GetTranslationFromKey("Critical");
                     break;
-                case BatteryLevel.ThirtyThreePercent:
+                case BatteryLevel.OneThird:
                     Value2 = _resourceService.GetTranslationFromKey("ThirtyThreePercent");
                     break;
-                case BatteryLevel.SixtySixPercent:
+                case BatteryLevel.TwoThird:
                     Value2 = _resourceService.GetTranslationFromKey("SixtySixPercent");
                     break;
-                case BatteryLevel.OneHundredPercent:
+                case BatteryLevel.Full:
                     Value2 = _resourceService.GetTranslationFromKey("OneHundredPercent");
                     break;
                 default:
@@ -414,7 +419,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
         private BatteryType GetBatteryType() => ParameterHelper.GetBatteryType(Parameter.Value);
 
         private string ComputeSecondTitle(DataType type) =>
-            type == DataType.NitooBatteryLevel ? _resourceService.GetTranslationFromKey("Level") : string.Empty;
+            type == DataType.DT_battery_infos ? _resourceService.GetTranslationFromKey("Level") : string.Empty;
 
         private void ParameterCheck(object obj) => IsSelected = !IsSelected;
 
@@ -464,11 +469,11 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
         {
             switch (Parameter.DataType)
             {
-                case DataType.NitooBootConfiguration:
+                case DataType.WEBVIEW:
                     await _navigationService.NavigateToModalAsync<BaesViewModel>(false);
                     ((DataTypeViewModel)_navigationService.GetCurrentModalViewModel()).Build(Parameter);
                     break;
-                case DataType.NitooResetEquipment:
+                case DataType.CMDE:
                     // Reset is sent straight to the device over Bluetooth with no confirmation
                     // step.
                     await _bleMessagingService.SendCommandMessage(_equipmentConfigurationService.ProductSettings.ConfigurationProduct, Parameter);

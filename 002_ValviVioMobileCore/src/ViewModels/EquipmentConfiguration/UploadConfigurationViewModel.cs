@@ -174,7 +174,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             // used elsewhere on this screen.
             if (_equipmentConfigurationService.CurrentApplicationKey != ApplicationKey.E_Mobility)
             {
-                _bleMessagingService.SendLaserMessage(Laser.On, false);
+                _bleMessagingService.SendLaserMessage(Laser.LaserOn, false);
             }
             
             // Two calls fill two separate lists, so later reassignment of _changedParameter leaves

@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading.Tasks;
 using ValviVio.Mobile.Core.Services;
 using ValviVio.Mobile.Core.ViewModels.FileExplorer.Items;
-using ValviVio.Mobile.Services.Dependencies;
 using ValviVio.Mobile.Services.Models.FileExplorer;
 using ValviVio.Mobile.Services.Services;
 using ValviVio.Mobile.Services.Services.BAES;
@@ -44,7 +43,7 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
                   stockeurSpecificService, 
                   messsagingService, 
                   resourceService, 
-                  ConfigurationDeepness.ProjectBuildingFolder, 
+                  ConfigurationDeepness.Building, 
                   zcluServiceFactory,
                   filePicker,
                   baesContext)

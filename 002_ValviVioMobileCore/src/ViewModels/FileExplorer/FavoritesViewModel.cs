@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ValviVio.Mobile.Core.Services;
 using ValviVio.Mobile.Core.ViewModels.FileExplorer.Items;
-using ValviVio.Mobile.Services.Dependencies;
 using ValviVio.Mobile.Services.Models.FileExplorer;
 using ValviVio.Mobile.Services.Services;
 using ValviVio.Mobile.Services.Services.BAES;
@@ -42,7 +41,7 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
                    stockeurSpecificService, 
                    messsagingService, 
                    resourceService, 
-                   ConfigurationDeepness.FavoriteFolder, 
+                   ConfigurationDeepness.None, 
                    zcluServiceFactory,
                    filePicker,
                    baesContext)

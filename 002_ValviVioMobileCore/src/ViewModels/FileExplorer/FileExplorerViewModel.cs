@@ -16,7 +16,6 @@ using NS.Common.Xamarin.Forms.Services.Navigation;
 using NS.Common.Xamarin.Forms.ViewModels;
 using Plugin.FilePicker.Abstractions;
 
-using ValviVio.Mobile.Core.Extensions;
 using ValviVio.Mobile.Core.Helpers;
 using ValviVio.Mobile.Core.MultilingualResources;
 using ValviVio.Mobile.Core.ViewModels.DirectAddressing;
@@ -274,17 +273,17 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
             Action = FileExplorerService.ComputeAction(navigationData as Dictionary<string, object>);
 
             // Save-as mode applies only to the three prepare actions.
-            IsSaveAsMode = Action == MenuConfigurationAction.PrepareGenierGraphic
-                || Action == MenuConfigurationAction.PrepareMacro
-                || Action == MenuConfigurationAction.PrepareFpConfiguration;
+            IsSaveAsMode = Action == MenuConfigurationAction.SaveAs
+                || Action == MenuConfigurationAction.Macro
+                || Action == MenuConfigurationAction.Bclu;
 
             CurrentFolder = FileExplorerService.CurrentFolder;
             Title = string.IsNullOrEmpty(ForceMyTitle) ? CurrentFolder.Name : ForceMyTitle;
 
             GetMyFolder();
 
-            FileNamePopinViewModel.AsMacro = Action == MenuConfigurationAction.PrepareMacro;
-            FileNamePopinViewModel.AsBaes = Action == MenuConfigurationAction.PrepareFpConfiguration;
+            FileNamePopinViewModel.AsMacro = Action == MenuConfigurationAction.Macro;
+            FileNamePopinViewModel.AsBaes = Action == MenuConfigurationAction.Bclu;
 
             // A "FileName" entry prefills the save popin's file name.
             if (navigationData is Dictionary<string, object> dictionaryData
@@ -668,10 +667,10 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
                                 { "ContextSerialization", file },
                             }, isRootNavigate: false);
                             break;
-                        case MenuConfigurationAction.OpenEquipement:
+                        case MenuConfigurationAction.LoadParameters:
                         // The prepare action for this configuration opens the same editor as
                         // opening equipment.
-                        case MenuConfigurationAction.PrepareFpConfiguration:
+                        case MenuConfigurationAction.Bclu:
                             await NavigationService.NavigateToAsync<EquipmentConfigurationViewModel>(new Dictionary<string, object>
                             {
                                 { "ContextSerialization", file},

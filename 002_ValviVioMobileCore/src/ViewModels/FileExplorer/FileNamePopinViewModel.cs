@@ -125,7 +125,7 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
             }
             else
             {
-                _ihmService.ShowToastTop(_resourceService.GetTranslationFromKey("InvalidName"), Color.Red, Color.White);
+                _ihmService.ShowToastTop(_resourceService.GetTranslationFromKey("InvalidName"), System.Drawing.Color.Red, System.Drawing.Color.White);
             }
         }
 

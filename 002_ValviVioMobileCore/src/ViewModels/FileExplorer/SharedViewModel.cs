@@ -25,7 +25,7 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
         public SharedViewModel(IDialogService dialogService, IFileExplorerService fileExplorerService, INavigationService navigationService,
             IIhmService ihmService, IEquipmentConfigurationService equipmentService, IStockeurSpecificService stockeurSpecificService,
             IMessagingService messsagingService, IResourceService resourceService, IZcluServiceFactory zcluServiceFactory, IFilePickerService filePicker, IBaesContext baesContext)
-            : base(dialogService, fileExplorerService, navigationService, ihmService, equipmentService, stockeurSpecificService, messsagingService, resourceService, ConfigurationDeepness.Shared, zcluServiceFactory,  filePicker, baesContext)
+            : base(dialogService, fileExplorerService, navigationService, ihmService, equipmentService, stockeurSpecificService, messsagingService, resourceService, ConfigurationDeepness.None, zcluServiceFactory,  filePicker, baesContext)
         {
 
         }

@@ -23,7 +23,7 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
         public SpaceContentViewModel(IDialogService dialogService, IFileExplorerService fileExplorerService, INavigationService navigationService,
             IIhmService ihmService, IEquipmentConfigurationService equipmentService, IStockeurSpecificService stockeurSpecificService,
             IMessagingService messsagingService, IResourceService resourceService, IZcluServiceFactory zcluServiceFactory, IFilePickerService filePicker, IBaesContext baesContext)
-            : base(dialogService, fileExplorerService, navigationService, ihmService, equipmentService, stockeurSpecificService, messsagingService, resourceService, ConfigurationDeepness.SpaceContent, zcluServiceFactory, filePicker, baesContext)
+            : base(dialogService, fileExplorerService, navigationService, ihmService, equipmentService, stockeurSpecificService, messsagingService, resourceService, ConfigurationDeepness.Space, zcluServiceFactory, filePicker, baesContext)
         {
 
         }

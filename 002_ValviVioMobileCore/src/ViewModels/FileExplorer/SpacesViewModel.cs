@@ -22,7 +22,7 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
         public SpacesViewModel(IDialogService dialogService, IFileExplorerService fileExplorerService, INavigationService navigationService,
             IIhmService ihmService, IEquipmentConfigurationService equipmentService, IStockeurSpecificService stockeurSpecificService,
             IMessagingService messsagingService, IResourceService resourceService, IZcluServiceFactory zcluServiceFactory, IFilePickerService filePicker, IBaesContext baesContex)
-            : base(dialogService, fileExplorerService, navigationService, ihmService, equipmentService, stockeurSpecificService, messsagingService, resourceService, ConfigurationDeepness.SpaceContent, zcluServiceFactory, filePicker, baesContex)
+            : base(dialogService, fileExplorerService, navigationService, ihmService, equipmentService, stockeurSpecificService, messsagingService, resourceService, ConfigurationDeepness.Space, zcluServiceFactory, filePicker, baesContex)
         {
 
         }

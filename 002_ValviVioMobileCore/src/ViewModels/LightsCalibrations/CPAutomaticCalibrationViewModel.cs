@@ -61,7 +61,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
 
             // Selects the CP service before the pages are built, because every step casts
             // CalibrationService to CPCalibrationService.
-            _calibrationManagerService.ForceService(ApplicationKey.AppKeyCP);
+            _calibrationManagerService.ForceService(ApplicationKey.IrCP);
             _measureView = new CPMeasurementViewModel(messagingService, ihmService, string.Empty, "Lux meter mesurement", string.Empty, true);
 
             AutomaticCalibrationPages = new ObservableCollection<ViewModelBase>{
@@ -109,7 +109,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
             switch (Position)
             {
                 case 0:
-                    SendLaserMessage(Laser.LaserOnForMeasurement);
+                    SendLaserMessage(Laser.LaserOn);
                     IsNextEnabled = true;
                     break;
                 case 1:
@@ -126,9 +126,9 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
                 case 2:
                     var lux = await (_calibrationManagerService.CalibrationService as CPCalibrationService).ReadDaylightSetPoint();
                     var gatewayLux = await _calibrationManagerService.ReadLuxGateway();
-                    // A gateway reading above 999, or a calibration already Done, goes straight to
+                    // A gateway reading above 999, or a calibration result already TooMuch, goes straight to
                     // the results.
-                    if (gatewayLux > 999 || _calibrationManagerService.CalibrationService.GetResult().Equals(CalibrationResult.Done))
+                    if (gatewayLux > 999 || _calibrationManagerService.CalibrationService.GetResult().Equals(CalibrationResult.TooMuch))
                     {
                         (_navigationService.GetCurrentViewModel() as CalibrationViewModelBase).PreviousCmd.Execute(null);
                         await _navigationService.NavigateToModalAsync<ResultsLightsCalibrationViewModel>(false);
@@ -175,7 +175,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
                     SendLaserMessage(Laser.LaserOn);
                     break;
                 case 3:
-                    SendLaserMessage(Laser.LaserOnForMeasurement);
+                    SendLaserMessage(Laser.LaserOn);
                     break;
             }
             base.Previous(obj);

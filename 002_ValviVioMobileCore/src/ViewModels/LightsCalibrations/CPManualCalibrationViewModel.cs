@@ -70,7 +70,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
             _cpMeasurementViewModel = new CPMeasurementViewModel(messsagingService, ihmService, string.Empty, "Lux meter mesurement", string.Empty, true);
 
             // Forces the CP service because each step below casts to CPCalibrationService.
-            _calibrationManagerService.ForceService(ApplicationKey.AppKeyCP);
+            _calibrationManagerService.ForceService(ApplicationKey.IrCP);
             ManualCalibrationPages = new ObservableCollection<ViewModelBase>
             {
                 new ReferenceViewModel(),
@@ -94,7 +94,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
             switch (Position)
             {
                 case 0:
-                    SendLaserMessage(Laser.LaserOnForMeasurement);
+                    SendLaserMessage(Laser.LaserOn);
                     NextIsEnabled = true;
                     break;
                 case 1:
@@ -113,9 +113,9 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
                     break;
                 case 2:
                     _luxLearnLevel = await (_calibrationManagerService.CalibrationService as CPCalibrationService).ReadDaylightSetPoint();
-                    // An average above 999, or a calibration already Done, ends the wizard at the
+                    // An average above 999, or a calibration result already TooMuch, ends the wizard at the
                     // results; otherwise the average goes to the device as a short.
-                    if (_measurementsViewModel.Average > 999 || _calibrationManagerService.CalibrationService.GetResult().Equals(CalibrationResult.Done))
+                    if (_measurementsViewModel.Average > 999 || _calibrationManagerService.CalibrationService.GetResult().Equals(CalibrationResult.TooMuch))
                     {
                         (_navigationService.GetCurrentViewModel() as CalibrationViewModelBase).PreviousCmd.Execute(null);
                         await _navigationService.NavigateToModalAsync<ResultsLightsCalibrationViewModel>(false);
@@ -168,7 +168,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
                     break;
                 case 3:
                     _messsagingService.Subscribe<CPMeasureMessage>(this, "CPMeasureLuxTaken", message => NextIsEnabled = message.Value);
-                    SendLaserMessage(Laser.LaserOnForMeasurement);
+                    SendLaserMessage(Laser.LaserOn);
                     break;
             }
             base.Previous(obj);

@@ -152,9 +152,9 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
             if(_calibrationManagerService.CalibrationService is CPCalibrationService && !_calibrationManagerService.IsAuto)
             {
                 await (_calibrationManagerService.CalibrationService as CPCalibrationService).ReadDaylightSetPoint();
-                // A calibration already marked Done moves the page back one step and opens the
+                // A calibration result already TooMuch moves the page back one step and opens the
                 // results modal.
-                if (_calibrationManagerService.CalibrationService.GetResult().Equals(CalibrationResult.Done))
+                if (_calibrationManagerService.CalibrationService.GetResult().Equals(CalibrationResult.TooMuch))
                 {
                     (_navigationService.GetCurrentViewModel() as CalibrationViewModelBase).PreviousCmd.Execute(null);
                     await _navigationService.NavigateToModalAsync<ResultsLightsCalibrationViewModel>(false);

@@ -60,7 +60,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
                 _navigationService.RemoveViewModel<LightsCalibrationViewModel>();
                 // CP devices have their own wizard; every other application key uses the generic
                 // manual flow.
-                if(_equipmentConfigurationService.CurrentApplicationKey == ApplicationKey.AppKeyCP)
+                if(_equipmentConfigurationService.CurrentApplicationKey == ApplicationKey.IrCP)
                 {
                     await _navigationService.NavigateToAsync<CPManualCalibrationViewModel>(false);
                     return;
@@ -80,7 +80,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
                 _navigationService.RemoveViewModel<LightsCalibrationViewModel>();
                 // Same routing as manual: CP uses its own automatic wizard, others the generic
                 // one.
-                if (_equipmentConfigurationService.CurrentApplicationKey == ApplicationKey.AppKeyCP)
+                if (_equipmentConfigurationService.CurrentApplicationKey == ApplicationKey.IrCP)
                 {
                     await _navigationService.NavigateToAsync<CPAutomaticCalibrationViewModel>(false);
                     return;

@@ -175,7 +175,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
                 _navigationService.GetCurrentViewModel() is AutomaticCalibrations.AutomaticCalibrationViewModel automaticCalibrationViewModel)
             { 
                 await _calibrationManagerService.CalibrationService.SendOnToDevice();
-                automaticCalibrationViewModel.SendLaserMessage(Laser.Off);
+                automaticCalibrationViewModel.SendLaserMessage(Laser.LaserOff);
             }
             await _navigationService.CloseModal();
         }
@@ -190,14 +190,14 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
             }
             if (_navigationService.GetCurrentViewModel() is ManualCalibrations.ManualCalibrationViewModel manualCalibrationViewModel)
             {
-                manualCalibrationViewModel.SendLaserMessage(Laser.Off);
+                manualCalibrationViewModel.SendLaserMessage(Laser.LaserOff);
             }
             // The automatic flow turns the laser off only from position 3; the manual flow turns
             // it off from any position.
             if (_navigationService.GetCurrentViewModel() is AutomaticCalibrations.AutomaticCalibrationViewModel automaticCalibrationViewModel && 
                 automaticCalibrationViewModel.Position == 3)
             {
-                automaticCalibrationViewModel.SendLaserMessage(Laser.Off);
+                automaticCalibrationViewModel.SendLaserMessage(Laser.LaserOff);
             }
             // CloseModal is not awaited here because this command handler is synchronous.
             _navigationService.CloseModal();

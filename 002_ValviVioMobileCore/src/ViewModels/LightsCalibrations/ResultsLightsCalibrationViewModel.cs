@@ -61,7 +61,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
         {
             if (_navigationService.GetCurrentViewModel() is CalibrationViewModelBase calibrationViewModel)
             {
-                calibrationViewModel.SendLaserMessage(Laser.Off);
+                calibrationViewModel.SendLaserMessage(Laser.LaserOff);
             }
             await _navigationService.CloseModal();
         }
@@ -119,14 +119,14 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations
                     }
 
                     break;
-                case CalibrationResult.Enough:
+                case CalibrationResult.NotEnough:
                     LightPic = "Enough_Calibrated.png";
                     Color = Application.Current != null
                             ? (Color) Application.Current.Resources["CalibrationEnough"]
                             : Color.Green;
                     ResultLabel = _resourceService.GetTranslationFromKey("CalibrationEnough");
                     break;
-                case CalibrationResult.TooWell:
+                case CalibrationResult.Well:
                     LightPic = "Well_Calibrated.png";
                     Color = Application.Current != null
                         ? (Color) Application.Current.Resources["CalibrationTooWell"]

@@ -38,13 +38,13 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
                 {
                     var datatype = param.DataType;
                     // Settable parameters whose data type has a numeric value of 0 through 12, or
-                    // is Relais or DualRelais, are shown as switches. Reordering the DataType enum
+                    // is DT_switch, are shown as switches. Reordering the DataType enum
                     // would change which types qualify.
-                    if (((int)datatype >= 0 && (int)datatype <= 12) || datatype == DataType.Relais || datatype == DataType.DualRelais)
+                    if (((int)datatype >= 0 && (int)datatype <= 12) || datatype == DataType.DT_switch)
                     {
                         return SwitchParameterTemplate;
                     }
-                    else if (datatype == DataType.Baes)
+                    else if (datatype == DataType.WEBVIEW)
                     {
                         return BaesTemplate;
                     }
@@ -56,13 +56,13 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
                 else
                 {
                     var datatype = param.DataType;
-                    if (datatype == DataType.Relais || datatype == DataType.DualRelais)
+                    if (datatype == DataType.DT_switch)
                     {
                         return DisabledSwitchParameterTemplate;
                     }
-                    else if (datatype == DataType.DualBatteryType)
+                    else if (datatype == DataType.DT_battery_infos)
                     {
-						// A read-only DualBatteryType gets the multiple-values template only when
+						// A read-only battery information gets the multiple-values template only when
 						// its value maps to a defined battery type. Otherwise it falls back to the
 						// plain read-only template.
 						var batteryType = ParameterHelper.GetBatteryType(param.Value);
@@ -76,11 +76,11 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 						}
                        
                     }
-					else if (datatype == DataType.MasterOf || datatype == DataType.SlaveOf || datatype == DataType.GatewayOf)
+					else if (datatype == DataType.CMDE || datatype == DataType.WEBVIEW)
 					{
 						return BaesTemplate;
 					}
-					else if (datatype == DataType.NitooTime)
+					else if (datatype == DataType.DT_32_bit_process_time)
 					{
 						return DisabledParameterTemplate;
 					}

@@ -14,6 +14,7 @@ namespace ValviVio.Mobile.Services.Enums.FileExplorer
         Macro,
         Share,
         LoadParameters,
-        Bclu
+        Bclu,
+        ImportFile
     }
 }

@@ -6,6 +6,7 @@ namespace ValviVio.Mobile.Services.Enums.LightsCalibration
     public enum AutomaticCalibrationMode
     {
         LightsOff,
-        LightsOn
+        LightsOn,
+        FullAutomatic
     }
 }

@@ -6,6 +6,11 @@ namespace ValviVio.Mobile.Services.Models.Frames
     public abstract class BasePayload
     {
         public abstract byte[] GeneratePayload();
+
+        /// <summary>
+        /// True when the device answered with an error instead of a value.
+        /// </summary>
+        public virtual bool IsError() => false;
         protected BasePayload()
         {
             

@@ -285,7 +285,7 @@ namespace ValviVio.Mobile.Services.Models.Frames
         /// A reply whose bytes 2 and 3 are both 0xFF marks a device error; every reader checks this
         /// first. Needs at least four bytes.
         /// </summary>
-        public bool IsError()
+        public override bool IsError()
         {
             return _payload[2] == 0xFF && _payload[3] == 0xFF;
         }

@@ -14,9 +14,9 @@ namespace ValviVio.Mobile.Services.Services.Ble
         IDisposable SubscribeStatusChanged(Action<bool> onBleStatusChanged);
         Task<List<BleDevice>> GetConnectedDevices(params string[] keys);
         /// <summary>
-        /// lastGuid names a previously used device, and keys filter the results by name.
+        /// lastGuid names a previously used device, and restrictedNames filter the results by name.
         /// </summary>
-        Task<List<BleDevice>> Scan(Guid? lastGuid = null,params string[] keys);
+        Task<List<BleDevice>> Scan(Guid? lastGuid = null,params string[] restrictedNames);
         void Stop();
         Task<bool> Connect(BleDevice targetDevice);
         Task<List<BleDevice>> GetPairedDevices(params string[] keys);

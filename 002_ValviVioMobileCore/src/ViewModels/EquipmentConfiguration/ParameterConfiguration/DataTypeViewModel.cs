@@ -106,7 +106,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.ParameterConfig
         /// Both refresh calls assume the screen now on top is the configuration overview; they run
         /// before the modal closes so the overview already shows the new value.
         /// </summary>
-        internal virtual void CloseView(object obj)
+        internal virtual void CloseView(object obj = null)
         {
             (_navigationService.GetCurrentViewModel() as EquipmentConfigurationViewModel).Refresh(Parameter);
             (_navigationService.GetCurrentViewModel() as EquipmentConfigurationViewModel).RefreshWithParameter(Parameter);

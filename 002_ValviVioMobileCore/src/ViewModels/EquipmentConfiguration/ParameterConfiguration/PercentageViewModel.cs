@@ -71,14 +71,14 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.ParameterConfig
         {
             switch (ParameterHelper.IsCorrect(Parameter, Value.ToString(), Min, Max, out string paramToSend))
             {
-                case ParameterHelper.IsCorrectResponse.IsCorrect:
+                case ParameterHelper.IsCorrectResponse.Correct:
                     Parameter.Value = paramToSend;
                     CloseView(null);
                     break;
-                case ParameterHelper.IsCorrectResponse.MinMaxError:
+                case ParameterHelper.IsCorrectResponse.NotCorrectInt:
                     _ihmService.ShowToastTop(ErrorMessage, Color.Red, Color.White);
                     break;
-                case ParameterHelper.IsCorrectResponse.FactorError:
+                case ParameterHelper.IsCorrectResponse.NotCorrectFactor:
                     _ihmService.ShowToastTop(FactorErrorMessage, Color.Red, Color.White);
                     break;
             }

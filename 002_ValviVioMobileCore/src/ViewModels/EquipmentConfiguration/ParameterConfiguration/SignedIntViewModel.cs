@@ -1,10 +1,7 @@
-using ValviVio.Mobile.Core.ViewModels.Base;
 using ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.ParameterConfiguration;
-using ValviVio.Mobile.Services.Helpers;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper;
 using ValviVio.Mobile.Services.Services.EquipmentConfiguration;
-using ValviVio.Mobile.Services.Services.Interfaces;
 using System;
 using System.Drawing;
 using Xamarin.Forms;
@@ -108,21 +105,21 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.ParameterConfig
 
             switch (parameter.DataType)
             {
-                case DataType.FLOAT:
-                case DataType.FLOAT_1:
-                case DataType.FLOAT_2:
+                case DataType.DT_16_bit_float:
+                case DataType.DT_32_bit_float:
+                case DataType.DT_64_bit_float:
                     {
                         IsSigned = true;
                         IsFloat = true;
                     }
                     break;
 
-                case DataType.SI:
-                case DataType.SI_1:
-                case DataType.SI_2:
-                case DataType.SI_3:
-                case DataType.SI_4:
-                case DataType.Contrast:
+                case DataType.DT_signed_integer:
+                case DataType.DT_8_bit_signed_integer:
+                case DataType.DT_16_bit_signed_integer:
+                case DataType.DT_24_bit_signed_integer:
+                case DataType.DT_32_bit_signed_integer:
+                case DataType.DT_16_bit_float_integer:
                     {
                         IsSigned = true;
                     }

@@ -3,7 +3,6 @@ using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper;
 using ValviVio.Mobile.Services.Services;
 using ValviVio.Mobile.Services.Services.EquipmentConfiguration;
-using NS.Common.Xamarin.Forms.ValueConverters;
 using NS.Common.Xamarin.Forms.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -234,13 +233,13 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.ParameterConfig
             // filled, so UpdateValue must not run until Build ends.
             switch (parameter.DataType)
             {
-                case DataType.MST:
+                case DataType.DT_16_bit_process_time_mst:
                     {
                         ComputeTimeMst();
                     }
                     break;
 
-                case DataType.DHM:
+                case DataType.DT_32_bit_process_time_dhm:
                     {
                         ComputeTimeDhm();
                     }
@@ -278,7 +277,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.ParameterConfig
             var seconds = IntegerDigit2;
             switch (Parameter.DataType)
             {
-                case DataType.MST:
+                case DataType.DT_16_bit_process_time_mst:
                     {
                         // MST stores tenths of a second: 2 min 5 s 3 tenths gives 1200 + 50 + 3 =
                         // 1253.
@@ -287,7 +286,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.ParameterConfig
                     }
                     break;
 
-                case DataType.DHM:
+                case DataType.DT_32_bit_process_time_dhm:
                     {
                         // DHM stores minutes: 1 day 2 h 3 min gives 1440 + 120 + 3 = 1563.
                         hour = hour * 24 * 60;

@@ -21,6 +21,7 @@ using NS.Common.Xamarin.Forms.Services.Navigation;
 using NS.Common.Xamarin.Forms.ViewModels;
 using Xamarin.Forms;
 using IResourceService = ValviVio.Mobile.Services.Services.IResourceService;
+using ParameterHelper = ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper.ParameterHelper;
 
 namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.Qualification
 {
@@ -181,10 +182,10 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.Qualification
             CreateNameFile();
             switch (_configuration.CurrentApplicationKey)
             {
-                case ApplicationKey.Nitoo:
+                case ApplicationKey.IrNitoo:
                     await WriteNitoo();
                     break;
-                case ApplicationKey.Cp:
+                case ApplicationKey.IrCP:
                     await WriteCp();
                     break;
                 case ApplicationKey.Nfc:
@@ -203,10 +204,10 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.Qualification
             CreateNameFile();
             switch (_configuration.CurrentApplicationKey)
             {
-                case ApplicationKey.Nitoo:
+                case ApplicationKey.IrNitoo:
                     await ReadWriteNitoo();
                     break;
-                case ApplicationKey.Cp:
+                case ApplicationKey.IrCP:
                     await ReadWriteCp();
                     break;
                 case ApplicationKey.Nfc:
@@ -223,7 +224,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.Qualification
             IsBusy = true;
             // On/off commands only apply to Nitoo and Cp; for other keys nothing is sent and no
             // file is written.
-            if (_configuration.CurrentApplicationKey == ApplicationKey.Nitoo ||_configuration.CurrentApplicationKey == ApplicationKey.Cp)
+            if (_configuration.CurrentApplicationKey == ApplicationKey.IrNitoo ||_configuration.CurrentApplicationKey == ApplicationKey.IrCP)
             {
                 CreateNameFile();
                 await WriteOnNitoo();
@@ -237,7 +238,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.Qualification
         {
             FrameNb = 0;
             IsBusy = true;
-            if (_configuration.CurrentApplicationKey == ApplicationKey.Nitoo ||_configuration.CurrentApplicationKey == ApplicationKey.Cp)
+            if (_configuration.CurrentApplicationKey == ApplicationKey.IrNitoo ||_configuration.CurrentApplicationKey == ApplicationKey.IrCP)
             {
                 CreateNameFile();
                 await WriteOnOff();
@@ -251,7 +252,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.Qualification
         {
             FrameNb = 0;
             IsBusy = true;
-            if (_configuration.CurrentApplicationKey == ApplicationKey.Nitoo ||_configuration.CurrentApplicationKey == ApplicationKey.Cp)
+            if (_configuration.CurrentApplicationKey == ApplicationKey.IrNitoo ||_configuration.CurrentApplicationKey == ApplicationKey.IrCP)
             {
                 CreateNameFile();
                 await WriteOffNitoo();
@@ -268,10 +269,10 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.Qualification
             CreateNameFile();
             switch (_configuration.CurrentApplicationKey)
             {
-                case ApplicationKey.Nitoo:
+                case ApplicationKey.IrNitoo:
                     await ReadNitoo();
                     break;
-                case ApplicationKey.Cp:
+                case ApplicationKey.IrCP:
                     await ReadCP();
                     break;
                 case ApplicationKey.Nfc:

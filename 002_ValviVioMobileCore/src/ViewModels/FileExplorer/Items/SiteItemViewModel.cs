@@ -1,5 +1,4 @@
 using ValviVio.Mobile.Core.Helpers;
-using ValviVio.Mobile.Core.ViewModels.MyFormulas;
 using ValviVio.Mobile.Services.Models;
 using ValviVio.Mobile.Services.Services;
 using System.IO;

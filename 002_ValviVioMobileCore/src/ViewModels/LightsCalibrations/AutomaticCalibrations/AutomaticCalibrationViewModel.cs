@@ -129,13 +129,13 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations.AutomaticCalibratio
                     {
                         // In finally, so the laser is enabled after the scan step whether the scan
                         // succeeded or failed.
-                        SendLaserMessage(Laser.Enable);
+                        SendLaserMessage(Laser.LaserOn);
                     }
                     break;
 
                 // Step 1 has no case: it only advances, keeping the laser on for positioning.
                 case 2:
-                    if (await _calibrationManagerService.CalibrationService.TryLaunchCalibration(AutomaticCalibrationMode.Automatic))
+                    if (await _calibrationManagerService.CalibrationService.TryLaunchCalibration(AutomaticCalibrationMode.LightsOff))
                     {
                         await _navigationService.NavigateToModalAsync<MeasurementsTakenViewModel>(new Dictionary<string, object>
                         {
@@ -170,7 +170,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations.AutomaticCalibratio
                         return;
                     }
 
-                    if (await _calibrationManagerService.CalibrationService.TryLaunchCalibration(AutomaticCalibrationMode.Progression))
+                    if (await _calibrationManagerService.CalibrationService.TryLaunchCalibration(AutomaticCalibrationMode.LightsOn))
                     {
                         await _navigationService.NavigateToModalAsync<MeasurementsTakenViewModel>(new Dictionary<string, object>
                         {
@@ -188,7 +188,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations.AutomaticCalibratio
 
                     // Reached only when the progression launch succeeded; the failure branch
                     // returns first.
-                    SendLaserMessage(Laser.Enable);
+                    SendLaserMessage(Laser.LaserOn);
                     
                     break;
 
@@ -210,11 +210,11 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations.AutomaticCalibratio
             switch(Position)
             {
                 case 1:
-                    SendLaserMessage(Laser.Disable);
+                    SendLaserMessage(Laser.LaserOff);
                     break;
 
                 case 3:
-                    SendLaserMessage(Laser.Enable);
+                    SendLaserMessage(Laser.LaserOn);
                     break;
             }
 

@@ -105,7 +105,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations.ManualCalibrations
                     {
                         await _calibrationManagerService.ScanDevice();
                         await _navigationService.NavigateToModalAsync<CalibrationDeviceFoundViewModel>(false);
-                        SendLaserMessage(Laser.On);
+                        SendLaserMessage(Laser.LaserOn);
                         if (_calibrationManagerService.CalibrationService != null)
                         {
                             // Next is enabled only once an off measurement is stored. Zero means
@@ -180,7 +180,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations.ManualCalibrations
             switch (Position)
             {
                 case 1:
-                    SendLaserMessage(Laser.Off);
+                    SendLaserMessage(Laser.LaserOff);
                     break;
                 case 2:
                     SetMeasurementOffMode();
@@ -188,7 +188,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations.ManualCalibrations
                 // Going back from the last settings page re-enters the on-measurement page, so the
                 // laser is turned back on.
                 case 4:
-                    SendLaserMessage(Laser.On);
+                    SendLaserMessage(Laser.LaserOn);
                     SetMeasurementOnMode();
                     break;
             }

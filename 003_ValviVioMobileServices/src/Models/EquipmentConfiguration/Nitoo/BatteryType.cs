@@ -9,5 +9,6 @@ namespace ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nitoo
         Rechargeable = 0b0010,
         Disposable = 0b0100,
         BatteryLess = 0b1000,
+        Undefined = 0b0000,
     }
 }
