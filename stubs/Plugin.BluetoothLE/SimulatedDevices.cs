@@ -68,7 +68,7 @@ namespace Plugin.BluetoothLE
         }
     }
 
-    public class SimulatedDevice : IDevice
+    public partial class SimulatedDevice : IDevice
     {
         /// <summary>
         /// The gateway's GATT service and characteristic, as its firmware declares them (BleService
@@ -100,7 +100,13 @@ namespace Plugin.BluetoothLE
             {
                 _characteristics.Add(new SimulatedCharacteristic(this, GatewayCharacteristic, (c, v) => { _gateway.Answer(v).ForEach(c.Notify); return null; }));
             }
+            SetNativeDevice();
         }
+
+        /// <summary>
+        /// The platform build gives the device the platform's own object (SimulatedDevices.Android.cs).
+        /// </summary>
+        partial void SetNativeDevice();
 
         public string Name { get; }
         public Guid Uuid { get; }

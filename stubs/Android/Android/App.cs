@@ -48,8 +48,12 @@ namespace Android.App
 
         protected internal virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 
-        // The user grants what is asked.
-        public void RequestPermissions(string[] permissions, int requestCode) => Granted.UnionWith(permissions);
+        // The user allows what is asked; the grant stays with the app's data, as with an install.
+        public void RequestPermissions(string[] permissions, int requestCode)
+        {
+            File.AppendAllLines(GrantedFile, permissions);
+            Screen.Asked(permissions);
+        }
 
         public void StartActivityForResult(Intent intent, int requestCode) => Screen.StartForResult(this, intent, requestCode);
 
@@ -61,7 +65,11 @@ namespace Android.App
     // What the system does to launch an activity.
     public class Instrumentation
     {
-        public void CallActivityOnCreate(Activity activity, Bundle icicle) => activity.OnCreate(icicle);
+        public void CallActivityOnCreate(Activity activity, Bundle icicle)
+        {
+            Screen.Clear();
+            activity.OnCreate(icicle);
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -94,7 +102,6 @@ namespace Android.Content
     public class Context : Java.Lang.Object
     {
         public const string PowerService = "power";
-        protected static readonly HashSet<string> Granted = new HashSet<string>();
         private PowerManager _powerManager;
 
         public string PackageName => GetType().Assembly.GetName().Name;
@@ -103,7 +110,12 @@ namespace Android.Content
 
         public Java.Lang.Object GetSystemService(string name) => name == PowerService ? _powerManager ??= new PowerManager() : null;
 
-        public Permission CheckSelfPermission(string permission) => Granted.Contains(permission) ? Permission.Granted : Permission.Denied;
+        // The app's private data folder.
+        internal string DataFolder => Directory.CreateDirectory(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), PackageName)).FullName;
+        internal string GrantedFile => Path.Combine(DataFolder, "permissions");
+
+        public Permission CheckSelfPermission(string permission) =>
+            File.Exists(GrantedFile) && File.ReadAllLines(GrantedFile).Contains(permission) ? Permission.Granted : Permission.Denied;
 
         public void StartActivity(Intent intent) => Screen.Start(intent);
 

@@ -62,9 +62,15 @@ namespace Android.Bluetooth
             return true;
         }
 
-        public bool SetPin(byte[] pin)
+        public virtual bool SetPin(byte[] pin)
         {
             BondState = pin.Length > 0 ? Bond.Bonded : Bond.None;
+            return true;
+        }
+
+        public virtual bool RemoveBond()
+        {
+            BondState = Bond.None;
             return true;
         }
     }

@@ -3,10 +3,12 @@
 // continuations and timers run there, one at a time, when the screen pumps the queue.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -32,6 +34,7 @@ namespace Xamarin.Forms
             Device.Info = new PhoneInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            DependencyService.Register<IDeserializer, PropertyStore>();
         }
 
         private sealed class PlatformServices : IPlatformServices
@@ -88,6 +91,36 @@ namespace Xamarin.Forms
             public override Size PixelScreenSize => new Size(1080, 1920);
             public override Size ScaledScreenSize => new Size(360, 640);
             public override double ScalingFactor => 3;
+        }
+
+        // Application.Properties, kept from one start to the next in the app's private data folder.
+        private sealed class PropertyStore : IDeserializer
+        {
+            private static readonly DataContractSerializer Serializer = new DataContractSerializer(typeof(Dictionary<string, object>));
+
+            private static string Store => Path.Combine(Context.DataFolder, "PropertyStore.forms");
+
+            public Task<IDictionary<string, object>> DeserializePropertiesAsync()
+            {
+                if (!File.Exists(Store)) return Task.FromResult<IDictionary<string, object>>(null);
+                using (var stream = File.OpenRead(Store))
+                    return Task.FromResult((IDictionary<string, object>)Serializer.ReadObject(stream));
+            }
+
+            // Only plain values (text, numbers, flags) can be kept; as on the phone, other values are not saved.
+            public Task SerializePropertiesAsync(IDictionary<string, object> properties)
+            {
+                try
+                {
+                    using (var stream = new MemoryStream())
+                    {
+                        Serializer.WriteObject(stream, new Dictionary<string, object>(properties));
+                        File.WriteAllBytes(Store, stream.ToArray());
+                    }
+                }
+                catch (SerializationException) { }
+                return Task.CompletedTask;
+            }
         }
 
         private sealed class SystemResources : ISystemResourcesProvider

@@ -56,17 +56,22 @@ namespace Xamarin.Forms.Platform.Android
         private static bool Waiting => _picker != null || _forResult != null;
         private static Page TopPage => Application.Current?.NavigationProxy.ModalStack.LastOrDefault() ?? Application.Current?.MainPage;
 
-        /// <summary>Reads commands from standard input until `quit` or its end, printing the screen after each.</summary>
+        /// <summary>
+        /// Reads commands from standard input until `quit` or its end, printing the screen after each
+        /// to standard output; what the app writes to the console goes to standard error (logcat).
+        /// </summary>
         public static void Run()
         {
-            Console.Out.Write(Execute("screen"));
+            var screen = Console.Out;
+            Console.SetOut(Console.Error);
+            screen.Write(Execute("screen"));
             while (!Closed)
             {
                 var read = Task.Run(Console.In.ReadLine);
                 while (!read.IsCompleted) MainQueue.Current.RunOne(TimeSpan.FromMilliseconds(50));
                 if (read.Result == null) return;
-                if (Console.IsInputRedirected) Console.Out.WriteLine("> " + read.Result);
-                Console.Out.Write(Execute(read.Result));
+                if (Console.IsInputRedirected) screen.WriteLine("> " + read.Result);
+                screen.Write(Execute(read.Result));
             }
         }
 
@@ -88,18 +93,26 @@ namespace Xamarin.Forms.Platform.Android
             do MainQueue.Current.RunUntilQuiet(); while (UpdateShown());
         }
 
-        internal static void Load(Application application)
+        // A new activity: nothing of the last one stays on the screen.
+        internal static void Clear()
         {
-            Application.Current = application;
             Dialogs.Clear();
             Notes.Clear();
             _shown.Clear();
             (_loading, _picker, _forResult) = (null, null, null);
+        }
+
+        internal static void Load(Application application)
+        {
+            Application.Current = application;
             // The activity starts once OnCreate has returned.
             Device.BeginInvokeOnMainThread(application.SendStart);
         }
 
         internal static void Note(string line) => OnMain(() => Notes.Add(line));
+
+        // The system's permission dialog, which the user allows (on the main thread, maybe before Forms.Init).
+        internal static void Asked(string[] permissions) => Notes.Add("permissions asked and allowed: " + string.Join(", ", permissions.Select(p => p.Split('.').Last())));
 
         internal static void Start(Intent intent) => Note("intent: " + intent);
 
@@ -283,7 +296,7 @@ namespace Xamarin.Forms.Platform.Android
             if (e is VisualElement visual && !visual.IsVisible) return;
             switch (e)
             {
-                case Label label:
+                case Label label when !label.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
                     if (!inside && TextOf(label) != null) Line(indent + TextOf(label));
                     return;
                 case Button button: Add(indent, "button", "tap", button, button.Text, null, _ => button.SendClicked()); return;
@@ -363,7 +376,8 @@ namespace Xamarin.Forms.Platform.Android
         private static string TextOf(Label label)
         {
             var text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
-            return string.IsNullOrEmpty(text) ? null : text.Replace("\r", "").Replace("\n", " / ");
+            // Icon-font glyphs (private use characters) show as a dot.
+            return string.IsNullOrEmpty(text) ? null : Regex.Replace(text.Replace("\r", "").Replace("\n", " / "), "[\uE000-\uF8FF]", "•");
         }
 
         private static string SourceName(ImageSource source) =>
