@@ -6,7 +6,7 @@
 // {
 //   "name": "Calberix-SIM",   advertised name (the app connects to names containing "Calberix")
 //   "inRange": true,          false: not advertised, connection refused, an open link drops
-//   "paired": false,          listed among the phone's paired devices
+//   "paired": false,          listed among the phone's paired devices (bonding sets it)
 //   "rssi": -60,              signal strength the app reads
 //   "firmware": "1.4.0",      version answer, one byte per number
 //   "battery": 2,             0 empty, 1 almost empty, 2 correct, 3 charged

@@ -111,7 +111,8 @@ namespace Android.Content
         public Java.Lang.Object GetSystemService(string name) => name == PowerService ? _powerManager ??= new PowerManager() : null;
 
         // The app's private data folder.
-        internal string DataFolder => Directory.CreateDirectory(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), PackageName)).FullName;
+        internal string DataFolder => Directory.CreateDirectory(Path.Combine(
+            System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), PackageName)).FullName;
         internal string GrantedFile => Path.Combine(DataFolder, "permissions");
 
         public Permission CheckSelfPermission(string permission) =>
