@@ -48,7 +48,7 @@ namespace ValviVio.Tests
         }
 
         [Fact]
-        public void SharedFileIsCopiedIntoTheLibrary()
+        public void SharedFileIsCopiedIntoDownloads()
         {
             var shared = Path.Combine(Directory.CreateTempSubdirectory().FullName, "site.bclu");
             File.WriteAllText(shared, "shared");
@@ -59,7 +59,7 @@ namespace ValviVio.Tests
             MessagingCenter.Unsubscribe<FileDownloadedMessage>(this, "FileInStockeurDownloaded");
 
             Assert.True(told);
-            Assert.Equal("shared", File.ReadAllText(Path.Combine(App.Library, "site.bclu")));
+            Assert.Equal("shared", File.ReadAllText(Path.Combine(App.Home, "Download", "site.bclu")));
         }
 
         /// <summary>
