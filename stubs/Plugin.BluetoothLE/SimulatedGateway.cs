@@ -229,8 +229,10 @@ namespace Plugin.BluetoothLE
                     groups |= mask;
                     break;
                 case 0x4A:
-                    groups = 0;
-                    break;
+                    // Reset all groups (the same bytes delete all masters): carried out, unanswered,
+                    // so the app reads the groups again after its time-out.
+                    dali["groups"] = new JArray();
+                    return null;
                 case 0x49:
                     // Only a master holds gears to delete; a slave leaves the request unanswered.
                     if (values["31/290"] != null && Bytes(values["31/290"])[0] == 1) return null;
@@ -246,7 +248,8 @@ namespace Plugin.BluetoothLE
                     gears[current] = code == 0x3B ? rest[0] : 0;
                     break;
                 case 0x0C:
-                    data = new[] { (byte)((bool?)State["lights"]?[head[2].ToString()] == true ? 1 : 0) };
+                    // The zone's level in percent: full when the channel's lights were switched on.
+                    data = new[] { (byte)((bool?)State["lights"]?[head[2].ToString()] == true ? 100 : 0) };
                     break;
                 case 0x48:
                 case 0x43:
