@@ -4,6 +4,7 @@
 // index, the open alert or action sheet, loading messages, toasts and started intents.
 // Input, one command a line: tap X · type X TEXT · pick X N · toggle X · answer B · file PATH ·
 // post X TEXT · back · wait SECONDS · screen · quit (X in quotes when `type`/`post` need spaces).
+// What can be acted on inside list row N is also named "[N] X".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -35,6 +36,7 @@ namespace Xamarin.Forms.Platform.Android
         private static List<Page> _shown = new List<Page>();
         private static StringBuilder _out;
         private static string _loading;
+        private static string _row;
         private static TaskCompletionSource<string> _picker;
         private static (Activity Activity, int Code)? _forResult;
 
@@ -347,7 +349,9 @@ namespace Xamarin.Forms.Platform.Android
                     : cell is ViewCell { View: { } content } ? Texts(content) : Enumerable.Empty<string>()).ToArray();
                 var selected = list.SelectedItem != null && Equals(list.SelectedItem, cell.BindingContext) ? " (selected)" : "";
                 Add(indent + "  ", $"[{i}]", "tap", cell, string.Join(" | ", texts) + selected, null, _ => list.NotifyRowTapped(row, cell), texts);
+                _row = $"[{i}] ";
                 if (cell is ViewCell { View: { } view }) Walk(view, indent + "    ", true);
+                _row = null;
             }
         }
 
@@ -363,7 +367,7 @@ namespace Xamarin.Forms.Platform.Android
             Targets.Add(new Target
             {
                 Verb = verb,
-                Names = texts.Append(key).Append(id).Where(s => s != null).ToArray(),
+                Names = texts.Append(key).Append(id).Where(s => s != null).SelectMany(s => _row == null ? new[] { s } : new[] { s, _row + s }).ToArray(),
                 Act = enabled ? act : _ => Notes.Add("disabled: " + key)
             });
         }

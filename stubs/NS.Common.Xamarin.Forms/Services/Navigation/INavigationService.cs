@@ -55,7 +55,7 @@ namespace NS.Common.Xamarin.Forms.Services.Navigation
         /// Removes the pages between the first page of that view model type (itself too when
         /// included) and the current page.
         /// </summary>
-        void RemoveStackRangeFromIndex(Type viewModelType, bool included = true);
+        void RemoveStackRangeFromIndex(Type viewModelType, bool included = false);
 
         void RemoveViewModel<TViewModel>() where TViewModel : ViewModelBase;
     }
