@@ -1,5 +1,6 @@
 // Stand-in for the maker's distribution-portal client (DistCloud, not served). Nothing here calls
-// a remote host: the URLs that the settings give are local folders (file:// or a plain path).
+// a remote host: the URLs that the settings give are local folders (file:// or a plain path; a
+// leading ~/ stands for the user's home folder).
 // The scheduler folder holds the published database versions as <version>.tar.gz.
 using System;
 using System.Collections.Generic;
@@ -60,6 +61,7 @@ namespace DistCloud
 
         private static string ToLocalPath(string url)
         {
+            if (url.StartsWith("~/")) return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), url.Substring(2));
             return Uri.TryCreate(url, UriKind.Absolute, out var uri) && uri.IsFile ? uri.LocalPath : url;
         }
 

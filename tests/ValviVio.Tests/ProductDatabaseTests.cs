@@ -38,14 +38,16 @@ namespace ValviVio.Tests
     /// The embedded product database, unpacked into a library and read by the services the
     /// product jobs use.
     /// </summary>
+    [Collection("gateway")]
     public class ProductDatabaseTests
     {
         [Fact]
         public async Task UpdateCheckUnpacksTheDatabaseAndItsSettings()
         {
             var files = new FileExplorerService(null, new TempRoot());
-            // The settings name a local portal folder per environment; an empty one publishes nothing.
-            Directory.CreateDirectory("SmartTool/preprod");
+            // The settings name a portal folder per environment in the home folder; an empty one publishes nothing.
+            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+            Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "SmartTool", "preprod"));
             var storage = new StorageService(new Dictionary<string, object>());
             var smartTool = new SmartToolService(files, new ArchiveService(), storage, new WebClientService()) { Configuration = SmartToolConfigurations.preprod };
 

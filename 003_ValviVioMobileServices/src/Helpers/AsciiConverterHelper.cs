@@ -7,10 +7,10 @@ namespace ValviVio.Mobile.Services.Helpers
     /// </summary>
     public static class AsciiConverterHelper
     {
+        static AsciiConverterHelper() => Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
         public static string ASCII8ToString(byte[] aSCIIData)
         {
-            // On .NET Core based runtimes, code page 437 needs a registered encoding provider or
-            // GetEncoding throws.
             Encoding encoder = Encoding.GetEncoding("437");
 
             return encoder.GetString(aSCIIData);
