@@ -133,8 +133,8 @@ namespace Plugin.BluetoothLE
             lock (this)
             {
                 var sequence = packet[18] | packet[19] << 8;
-                if (OtaImage == null || packet.Skip(1).Aggregate(0, (x, b) => x ^ b) != packet[0] || (sequence + 1) * 16 > OtaImage.Length) return null;
-                Array.Copy(packet, 1, OtaImage, sequence * 16, 16);
+                if (OtaImage == null || packet.Skip(1).Aggregate(0, (x, b) => x ^ b) != packet[0] || sequence * 16 >= OtaImage.Length) return null;
+                Array.Copy(packet, 1, OtaImage, sequence * 16, Math.Min(16, OtaImage.Length - sequence * 16));
                 return ++_otaPackets % 8 == 0 ? new byte[] { packet[18], packet[19], 0 } : null;
             }
         }

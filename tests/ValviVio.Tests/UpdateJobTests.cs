@@ -29,7 +29,7 @@ namespace ValviVio.Tests
             Assert.DoesNotContain("button Next", screen);
             App.Do("tap Cancel");
 
-            var image = Enumerable.Range(0, 160).Select(i => (byte)(i * 7 + 3)).ToArray();
+            var image = Enumerable.Range(0, 170).Select(i => (byte)(i * 7 + 3)).ToArray();
             File.WriteAllBytes(Path.Combine(App.Library, "flash_1_2_3.bin"), image);
             File.WriteAllBytes(Path.Combine(App.Library, "flash_1_2_0.bin"), new byte[32]);
             App.Do("pick GatewayFoundPage_GatewayListView 0");

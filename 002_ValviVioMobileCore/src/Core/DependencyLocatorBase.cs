@@ -110,7 +110,7 @@ namespace ValviVio.Mobile.Core.Core
             serviceCollection.AddSingleton<IUserService, UserService>();
             serviceCollection.AddSingleton<IZcluServiceFactory, ZcluServiceFactory>();
             serviceCollection.AddTransient<IFilePickerService, FilePickerService>();
-            serviceCollection.AddTransient<IIrPowerService, IrPowerService>();
+            serviceCollection.AddSingleton<IIrPowerService, IrPowerService>();
             serviceCollection.AddSingleton<ILVS2FileReaderService, LVS2FileReaderService>();
             // A singleton, so every consumer shares one BAES context and the state it holds.
             serviceCollection.AddSingleton<IBaesContext, BaesContext>();

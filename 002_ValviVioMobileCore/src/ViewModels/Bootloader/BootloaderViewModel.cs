@@ -394,13 +394,13 @@ namespace ValviVio.Mobile.Core.ViewModels.Bootloader
 
 
             var lstArray = new List<byte[]>();
-            // Block count is the length divided by 16 with integer division. For example, 64 bytes
-            // give 4 blocks.
-            var test = wholeBin.Length / 16;
+            // Block count is the length divided by 16, rounded up; the last block is zero-padded.
+            // For example, 1000 bytes give 63 blocks.
+            var test = (wholeBin.Length + 15) / 16;
             for (int i = 0; i < test ; i++)
             {
                 byte[] aryTest = new byte[16];
-                Buffer.BlockCopy(wholeBin, i * 16, aryTest, 0, 16);
+                Buffer.BlockCopy(wholeBin, i * 16, aryTest, 0, Math.Min(16, wholeBin.Length - i * 16));
                 lstArray.Add(aryTest);
             }
 

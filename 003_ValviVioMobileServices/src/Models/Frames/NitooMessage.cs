@@ -83,11 +83,9 @@ namespace ValviVio.Mobile.Services.Models.Frames
             };
         }
 
-        /// <summary>
-        /// Unlike the other writing setters, this does not set TransportLayerService to Write.
-        /// </summary>
         public void SetWritingCommandWithValue(NitooMessageParameter parameter, short value)
         {
+            TransportLayerService = TransportLayerService.Write;
             var payload = new NitooPayload
             {
                 Function = parameter.FunctionCode,

@@ -210,7 +210,7 @@ namespace ValviVio.Mobile.Services.Models.Frames
                 return false;
             }
           
-            value = _payload[4].ToString("X2") + _payload[5].ToString("X2") + _payload[5].ToString("X2") + _payload[6].ToString("X2"); 
+            value = _payload[4].ToString("X2") + _payload[5].ToString("X2") + _payload[6].ToString("X2") + _payload[7].ToString("X2"); 
             
             return true;
         }

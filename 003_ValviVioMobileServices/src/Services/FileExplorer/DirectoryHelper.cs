@@ -18,7 +18,7 @@ namespace ValviVio.Mobile.Services.Services.FileExplorer
             // Copy each file into it's new directory.
             foreach (var fileInfo in source.GetFiles())
             {
-                // Without merge, a clashing file gets a numbered name such as "a.txt(1)", so
+                // Without merge, a clashing file gets a numbered name such as "a(1).txt", so
                 // nothing is overwritten; with merge, the existing file is replaced.
                 var name = merge ? fileInfo.Name : target.GetNonExistingFileName(fileInfo.Name);
                 fileInfo.CopyTo(Path.Combine(target.FullName, name), true);
@@ -57,8 +57,8 @@ namespace ValviVio.Mobile.Services.Services.FileExplorer
             int nbTry = 1;
             while (directory.GetFiles().ToList().Exists(d => d.Name == nonExistingName))
             {
-                // The suffix goes after the extension, so "a.txt" becomes "a.txt(1)".
-                nonExistingName = $"{fileName}({nbTry})";
+                // The suffix goes before the extension, so "a.txt" becomes "a(1).txt".
+                nonExistingName = $"{Path.GetFileNameWithoutExtension(fileName)}({nbTry}){Path.GetExtension(fileName)}";
                 nbTry++;
             }
 

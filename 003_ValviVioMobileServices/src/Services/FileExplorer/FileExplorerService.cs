@@ -678,9 +678,8 @@ namespace ValviVio.Mobile.Services.Services.FileExplorer
             while (GetCurrentFiles().Exists(d => d.Name.Equals(name)))
             {
                 i++;
-                // The count is appended after the whole name, including any extension: "a.clu"
-                // becomes "a.clu1".
-                name = string.Format("{0}{1}", newFileName, i);
+                // The count goes before the extension: "a.clu" becomes "a1.clu".
+                name = string.Format("{0}{1}{2}", Path.GetFileNameWithoutExtension(newFileName), i, Path.GetExtension(newFileName));
             }
             return name;
         }

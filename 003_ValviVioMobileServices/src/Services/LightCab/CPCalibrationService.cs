@@ -160,7 +160,7 @@ namespace ValviVio.Mobile.Services.Services.LightCab
                     ask -= 1;
                 }
 
-                if (ask == 0)
+                if (ask == -1)
                 {
                     throw new Exception($"Problem with parameter {parameter.Item1}");
                 }

@@ -178,13 +178,10 @@ namespace ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper
         public static void CheckDoubleParameters(this Product product)
         {
             var listOfParameterMoreThanOne = product.AllParameters.GroupBy(d => d.Name).Where(d => d.Count() > 1).Select(d => d.Key).ToList();
-            // parentName and parameters are declared outside the loop and never reset, so after
-            // the first duplicate name the search step is skipped and later names reuse the first
-            // title and parameter list.
-            var parentName = string.Empty;
-            var parameters = new List<Parameter>();
             listOfParameterMoreThanOne.ForEach(_ =>
             {
+                var parentName = string.Empty;
+                var parameters = new List<Parameter>();
                 product.Display.MainTitles.ForEach(mt =>
                 {
                     if (string.IsNullOrEmpty(parentName))
