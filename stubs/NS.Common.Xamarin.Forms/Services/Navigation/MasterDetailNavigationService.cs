@@ -55,9 +55,11 @@ namespace NS.Common.Xamarin.Forms.Services.Navigation
 
         public Task NavigateToModalAsync<TViewModel>(object navigationData, bool isRootNavigate = false) where TViewModel : ViewModelBase => Navigate(typeof(TViewModel), navigationData, true, isRootNavigate);
 
+        // Back from a modal page (the macro's favourites, their save popin) closes that page.
         public async Task GoBack()
         {
-            if (Detail?.StackDepth > 1) await Detail.PopAsync();
+            if (ModalStack.Count > 0) await CloseModal();
+            else await PopNavigationStack();
         }
 
         public async Task CloseModal()
@@ -65,7 +67,10 @@ namespace NS.Common.Xamarin.Forms.Services.Navigation
             if (ModalStack.Count > 0) await App.MainPage.Navigation.PopModalAsync();
         }
 
-        public Task PopNavigationStack() => GoBack();
+        public async Task PopNavigationStack()
+        {
+            if (Detail?.StackDepth > 1) await Detail.PopAsync();
+        }
 
         // This service keeps a single main stack, so there is never a second one to add back.
         public Task<bool> TryToAddStack() => Task.FromResult(false);
@@ -80,7 +85,7 @@ namespace NS.Common.Xamarin.Forms.Services.Navigation
             return pages.Select(p => p.BindingContext).OfType<ViewModelBase>().ToList();
         }
 
-        public void RemoveStackRangeFromIndex(Type viewModelType, bool included = true)
+        public void RemoveStackRangeFromIndex(Type viewModelType, bool included = false)
         {
             var stack = Detail.Navigation.NavigationStack.ToList();
             int index = stack.FindIndex(p => p.BindingContext?.GetType() == viewModelType);
