@@ -193,7 +193,8 @@ namespace ValviVio.Mobile.Core.ViewModels
             ToastText = text;
             IsToastVisible = true;
             await Task.Delay(2500);
-            IsToastVisible = false;
+            // A later toast (no product found just after connecting) stays its own time.
+            if (ToastText == text) IsToastVisible = false;
         }
     }
 }

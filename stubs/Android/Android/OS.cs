@@ -17,9 +17,9 @@ namespace Android.OS
     {
         public const string DirectoryDownloads = "Download";
 
-        // The external storage is the user's home folder.
+        // The external storage is the user's home folder; its public folders exist, as on a phone.
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) =>
-            new Java.IO.File(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), type);
+            new Java.IO.File(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), type)).FullName);
     }
 
     [Flags]
