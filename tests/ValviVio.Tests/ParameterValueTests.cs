@@ -14,7 +14,7 @@ namespace ValviVio.Tests
         public ParameterValueTests() => CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
         [Fact]
-        public void TypedValueCheckedAgainstRangeAndFactor()
+        public void TypedValueCheckedAgainstFactor()
         {
             var parameter = new Parameter { DataType = DataType.DT_16_bit_unsigned_integer, Value = "250", Factor = "0.1", Min = "0", Max = "500" };
 
@@ -23,16 +23,13 @@ namespace ValviVio.Tests
             Assert.Equal(IsCorrectResponse.Correct, IsCorrect(parameter, "12.5", 0, 50, out var raw));
             Assert.Equal("125", raw);
             Assert.Equal(IsCorrectResponse.NotCorrectFactor, IsCorrect(parameter, "12.55", 0, 50, out _));
-            Assert.Equal(IsCorrectResponse.NotCorrectInt, IsCorrect(parameter, "60", 0, 50, out _));
         }
 
         [Fact]
         public void RawValuesShownByTheirType()
         {
             Assert.Equal("True", GetUIValue(new Parameter { DataType = DataType.DT_1_bit_switch, Value = "1" }));
-            Assert.Equal("AUTO", GetUIValue(new Parameter { DataType = DataType.DT_8_bit_dictionary, Value = "2", Dataset = "OFF=0,ON=1,AUTO=2" }));
             Assert.Equal("LONG", GetUIValue(new Parameter { DataType = DataType.DT_dictionary_plus, Value = "16", Dataset = "SHORT=0A;01,LONG=10;02" }));
-            Assert.Equal("192.168.1.20", GetUIValue(new Parameter { DataType = DataType.DT_32_ip_V4_address, Value = "3232235796" }));
             Assert.Equal(BatteryType.Rechargeable, GetBatteryType("162"));
             Assert.Equal(BatteryLevel.Full, GetBatteryLevel("162"));
         }

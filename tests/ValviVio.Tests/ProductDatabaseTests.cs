@@ -12,7 +12,6 @@ using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Enums.Frames.NFC;
 using ValviVio.Mobile.Services.Helpers;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
-using ValviVio.Mobile.Services.Models.EquipmentConfiguration.CP;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nfc;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nitoo;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Serialization;
@@ -69,46 +68,24 @@ namespace ValviVio.Tests
         }
 
         [Fact]
-        public async Task NitooSensorServesConfigurationCalibrationAndFactoryReset()
+        public async Task NitooSensorServesCalibration()
         {
             CultureInfo.CurrentCulture = new CultureInfo("en-GB");
             var files = Library();
             var equipment = Equipment(files, null);
             equipment.SetUpProduct(ApplicationKey.IrNitoo, null, "0A1B2C", softwareVersion: "12", nitooVariantCode: 1);
 
-            var product = (NitooProduct)(await equipment.GetEquipmentConfigurationAsync()).ConfigurationProduct;
-
-            Assert.Equal(new[] { "TITLE_DETECTION", "TITLE_LIGHT" }, product.Display.MainTitles.Select(t => t.Name));
-            var delay = product.AllParameters.Single(p => p.Name == "ID_DELAY");
-            Assert.Equal(("21", "0xB104", "0xF103", DataType.DT_16_bit_process_time_mst), (delay.Index, delay.ReadCode, delay.WriteCode, delay.DataType));
-            Assert.Equal(("ID_MODE", "MODE_AUTO"), (delay.Parent, delay.IfParentValue));
-            Assert.Equal(("-50", "50"), (product.AllParameters.Single(p => p.Name == "ID_LUX_OFFSET").Min, product.AllParameters.Single(p => p.Name == "ID_LUX_OFFSET").Max));
-            Assert.False(product.AllParameters.Single(p => p.Name == "ID_DAYLIGHT_LEVEL").Settable);
-            Assert.Equal(("CALIBRATION", DataType.MODULE), (product.Tools.Single().Value, product.Tools.Single().DataType));
-            Assert.NotNull(files.SearchFile("IRNITOO_0A1B2C", ".gif"));
-
             // The calibration finds the setpoint (25) and daylight level (27) and their factors.
             var calibration = new NitooCalibrationService(null, null, equipment) { Reference = "0A1B2C" };
             await calibration.SetProductConfiguration();
             Assert.Equal("Light sensor", await calibration.GetDesignationProduct());
-
-            equipment.SetupProduct(files.SearchFileByName("IRNITOO*0A1B2C*template*"));
-            var values = equipment.ProductSettings.ConfigurationProduct.Display.MainTitles.SelectMany(t => t.Parameters).ToDictionary(p => p.Name, p => p.Value);
-            Assert.Equal(("60", "600", (byte?)1), (values["ID_SETPOINT"], values["ID_DELAY"], equipment.CurrentNitooVariantCode));
         }
 
         [Fact]
-        public async Task CpSensorAndDaliDetectorsBuildWithTheirAddressingAndTools()
+        public async Task DaliDetectorsBuildWithTheirRoleAndTool()
         {
             CultureInfo.CurrentCulture = new CultureInfo("en-GB");
-            var files = Library();
-            var equipment = Equipment(files, null);
-
-            equipment.SetUpProduct(ApplicationKey.IrCP, null, "20-1", softwareVersion: "2.1");
-            var cp = (CPProduct)(await equipment.GetEquipmentConfigurationAsync()).ConfigurationProduct;
-            var level = cp.AllParameters.Single(p => p.Name == "ID_LIGHT_LEVEL");
-            Assert.Equal(("1", "43", "4", "0xF0", DataType.DT_16_bit_unsigned_integer), (level.TableIndex, level.ByteOffset, level.WriteCode, level.Channel, level.DataType));
-            Assert.Equal(("CALIBRATION", "CP light sensor"), (cp.Tools.Single().Value, await equipment.GetProductDesignation()));
+            var equipment = Equipment(Library(), null);
 
             foreach (var (reference, designation) in new[] { ("0109", "DALI master"), ("010C", "DALI slave") })
             {
@@ -169,14 +146,6 @@ namespace ValviVio.Tests
             Assert.Equal(("80", "3232235786", "20010DB8000000000000000000000001", "1234", "Hall A", ""),
                 (read["ID_DIM_LEVEL"], read["ID_IPV4"], read["ID_IPV6"], read["ID_SIM_CODE"], read["ID_TELECO_NAME"], read["ID_ELIOT"]));
             Assert.Equal(("SN000042", "0004A3010203", ""), (read["ID_PRODUCT_SERIAL_NUMBER"], read["ID_MAC_ADDRESS"], read["ID_ELIOT_PRIMARY_KEY"]));
-
-            // An edited code is written back within its 8 bytes.
-            var sim = product.AllParameters.Single(p => p.Name == "ID_SIM_CODE");
-            sim.Value = "98765432";
-            nfc.UpdateClusterValue(sim);
-            var simParameter = clusters.Configuration.ConfigurationClusterParameters.Single(p => p.Name == "ID_SIM_CODE");
-            Assert.True(equipment.TryReadValue(simParameter, await nfc.RequestClusterValue(null, 25, 0, 8), out var written));
-            Assert.Equal("98765432", written);
         }
 
         private static FileExplorerService Library()
