@@ -17,7 +17,7 @@ namespace Android.OS
     {
         public const string DirectoryDownloads = "Download";
 
-        // The external storage is the user's home folder; its public folders exist, as on a device.
+        // The external storage is the user's home folder; its public folders exist, as on a phone.
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) =>
             new Java.IO.File(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), type)).FullName);
     }
