@@ -121,7 +121,8 @@ namespace ValviVio.Tests
             var log = File.ReadAllLines(Directory.GetFiles(Path.Combine(App.Home, "Download"), "*.txt").Single());
             Assert.EndsWith(" , Start ", log[2]);
             Assert.EndsWith(" , Stop", log.Last());
-            Assert.Equal(6, log.Count(line => line.Contains(", Request Read Nitoo value, ValviVio, Gateway, [0;")));
+            Assert.Equal(3, log.Count(line => line.Contains(", Request Read Nitoo value, ValviVio, Gateway, [0;")));
+            Assert.Equal(3, log.Count(line => line.Contains(", Request Write Nitoo value, ValviVio, Gateway, [0;")));
             Assert.Equal(6, log.Count(line => line.Contains(", Response Answer Nitoo value, Gateway, ValviVio, [0;")));
             Assert.Equal(1, (int)App.Gateway.State["product"]["nitoo"]["31/20"]);
         }
