@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using NS.Common.Xamarin.Forms.Core;
 using Plugin.BluetoothLE;
+using ValviVio.Mobile.Services.Messages;
+using ValviVio.Mobile.Services.Services.Ble;
 using ValviVio.Example;
+using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
 namespace ValviVio.Tests
@@ -26,6 +29,7 @@ namespace ValviVio.Tests
         /// </summary>
         public static void Start(string gatewayJson, string share = null)
         {
+            Stop();
             Home = Directory.CreateTempSubdirectory("valvivio-").FullName;
             Environment.SetEnvironmentVariable("HOME", Home);
             File.WriteAllText(Path.Combine(Home, "gateway.json"), gatewayJson);
@@ -37,7 +41,25 @@ namespace ValviVio.Tests
         /// <summary>
         /// The user opens the app again: same home, same radio.
         /// </summary>
-        public static void Restart() => Program.Launch(null);
+        public static void Restart()
+        {
+            Stop();
+            Program.Launch(null);
+        }
+
+        /// <summary>
+        /// The last app goes as its process would: its gateway link closes, and its root view model
+        /// (whose handlers the messaging center keeps for good) hears no more messages.
+        /// </summary>
+        private static void Stop()
+        {
+            if (!(Xamarin.Forms.Application.Current is MvvmApplication app)) return;
+            app.DependencyLocator.Resolve<IBleService>().DisconnectSilent();
+            if (!(app.MainPage?.BindingContext is object root)) return;
+            foreach (var message in new[] { "BleStatusChanged", "OnFailureMode", "OnDeviceReconnection" })
+                MessagingCenter.Unsubscribe<BleStatusMessage>(root, message);
+            MessagingCenter.Unsubscribe<GatewayBatteryLevelUpdateMessage>(root, "GatewayBatteryLevelUpdate");
+        }
 
         /// <summary>
         /// One screen command (as typed in the example); returns the screen after it.

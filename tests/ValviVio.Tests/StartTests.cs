@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using NS.Common.Xamarin.Forms.Services.Navigation;
 using ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration;
 using ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.ParameterConfiguration;
@@ -45,6 +46,9 @@ namespace ValviVio.Tests
 
             Assert.Contains("button New scan", App.Do("tap Select a gateway"));
             Assert.True((bool)App.Gateway.State["paired"]);
+            // Then the laser is sent off and the menu offers the gateway's tools.
+            Assert.Contains("[2] • | DALI", App.Do("wait 3"));
+            Assert.Contains(App.Gateway.Received, f => f.Skip(2).SequenceEqual(new byte[] { 1, 0x4D, 0, 0 }));
         }
 
         [Fact]

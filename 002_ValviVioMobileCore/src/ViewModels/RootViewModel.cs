@@ -120,6 +120,7 @@ namespace ValviVio.Mobile.Core.ViewModels
                 // a slow device does not break the connection flow.
                 await Task.Delay(deviceInitializationDelay);
                 try { await _bleMessagingService.SendLaserMessage(Laser.LaserOff, true); } catch (Exception) { }
+                _batteryService.StartBatteryService();
             }
         }
 
