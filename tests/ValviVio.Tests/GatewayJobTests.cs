@@ -106,7 +106,7 @@ namespace ValviVio.Tests
         public void InfoShowsVersionsRefusesAWrongExpertCodeAndStoresTheTimeout()
         {
             Connect();
-            Assert.Contains("Gateway version\n1.4.0\nDatabase version\n1.0.12\n", App.Do("tap ScanProductPage_InfosBtn"));
+            Assert.Contains("Application version\n1.0.0\nGateway version\n1.4.0\nDatabase version\n1.0.12\n", App.Do("tap ScanProductPage_InfosBtn"));
 
             App.Do("type InfoPage_ExpertCodeValueLbl wrong");
             Assert.Contains("alert: Incorrect code:", App.Do("tap Submit"));
