@@ -134,7 +134,8 @@ namespace ValviVio.Tests
 
             Assert.Contains("intent: android.settings.BLUETOOTH_SETTINGS", App.Do("tap Open the Bluetooth settings"));
             App.Gateway.State["inRange"] = true;
-            Assert.Contains("[0] • | Calberix-SIM", App.Do("tap Scan again"));
+            App.Do("tap Scan again");
+            Assert.Contains("[0] • | Calberix-SIM", App.Do("wait 1"));
         }
 
         private static int LaserOffFrames() => App.Gateway.Received.Count(f => f.Skip(2).SequenceEqual(new byte[] { 1, 0x4D, 0, 0 }));
