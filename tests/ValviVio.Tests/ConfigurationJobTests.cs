@@ -137,7 +137,7 @@ namespace ValviVio.Tests
             Assert.Contains("Original settings", screen);
             Assert.Contains("Measure offset (lx) | 0", screen);
 
-            Do("tap EquipmentConfigurationPage_UploadButton", "tap Transfer all", "wait 2");
+            Assert.Contains("Transfer succeeded", Do("tap EquipmentConfigurationPage_UploadButton", "tap Transfer all", "wait 2"));
             var values = App.Gateway.State["product"]["nitoo"];
             Assert.Equal((0, 600, 1, 0, 60), ((int)values["31/20"], (int)values["31/21"], (int)values["31/22"], (int)values["31/23"], (int)values["31/25"]));
         }

@@ -1,4 +1,7 @@
+using System.IO;
 using System.Linq;
+using NS.Common.Xamarin.Forms.Services.Navigation;
+using ValviVio.Mobile.Core.ViewModels;
 using ValviVio.Mobile.Services.Services.Storage;
 using ValviVio.Mobile.Services.Services.User;
 using Xunit;
@@ -103,7 +106,7 @@ namespace ValviVio.Tests
         /// The expert code stays in force: a wrong one leaves expert mode off.
         /// </summary>
         [Fact]
-        public void InfoShowsVersionsRefusesAWrongExpertCodeAndStoresTheTimeout()
+        public void InfoShowsVersionsRefusesAWrongExpertCodeAndStoresTimeoutAndEnvironment()
         {
             Connect();
             Assert.Contains("Application version\n1.0.0\nGateway version\n1.4.0\nDatabase version\n1.0.12\n", App.Do("tap ScanProductPage_InfosBtn"));
@@ -113,8 +116,17 @@ namespace ValviVio.Tests
             App.Do("answer OK");
             Assert.False(App.Resolve<IUserService>().IsExpert);
 
+            // The time-out and the environment are shown in test mode only: set through the screen's view model.
+            var info = App.Resolve<INavigationService>().GetViewModels().OfType<InfoViewModel>().Single();
+            Directory.CreateDirectory(Path.Combine(App.Home, "SmartTool", "preprod"));
+            info.SetPPCmd.Execute(null);
+            Assert.Contains("alert: ", App.Do("wait 1"));
+            App.Do("answer OK");
+            info.TimerNitoo = "2500";
             App.Do("tap InfoPage_CloseBtn");
-            Assert.True(App.Resolve<IStorageService>().TryRead("TimerNitoo", out int timeout) && timeout == 4000);
+            var storage = App.Resolve<IStorageService>();
+            Assert.True(storage.TryRead("TimerNitoo", out int timeout) && timeout == 2500);
+            Assert.True(storage.TryRead("SmartToolConfiguration", out string environment) && environment == "preprod");
         }
 
         /// <summary>
