@@ -1,6 +1,8 @@
 // Stand-in for the Android build of Plugin.BluetoothLE: each device's NativeDevice is Android's
-// BluetoothDevice for it. Bonding the gateway's (the PIN given) pairs it in the simulated gateway's
-// state, so the phone lists it among its paired devices; removing the bond unpairs it.
+// BluetoothDevice for it. Bonding the gateway's with the gateway's own PIN pairs it in the simulated
+// gateway's state, so the phone lists it among its paired devices; another PIN leaves it unbonded;
+// removing the bond unpairs it.
+using System.Text;
 using Android.Bluetooth;
 
 namespace Plugin.BluetoothLE
@@ -18,6 +20,8 @@ namespace Plugin.BluetoothLE
             public override bool SetPin(byte[] pin)
             {
                 base.SetPin(pin);
+                lock (_device._gateway)
+                    if (!_device._isOta && Encoding.UTF8.GetString(pin) != (string)_device._gateway.State["pin"]) base.RemoveBond();
                 Pair(BondState == Bond.Bonded);
                 return true;
             }

@@ -6,6 +6,7 @@
 // {
 //   "name": "Calberix-SIM",   advertised name (the app connects to names containing "Calberix")
 //   "inRange": true,          false: not advertised, connection refused, an open link drops
+//   "pin": "123456",          the PIN a bond must give; with another the gateway stays unbonded
 //   "paired": false,          listed among the phone's paired devices (bonding sets it)
 //   "rssi": -60,              signal strength the app reads
 //   "firmware": "1.4.0",      version answer, one byte per number
@@ -26,7 +27,8 @@
 //     "cp": {"tables": {"0": "0C22 0105"}, "writes": {"4": [1, 43]}},
 //         CP memory per table in hex (a read at an offset answers the 2 bytes there, little-endian);
 //         writes maps a write IR code to the [table, offset] it sets
-//     "nfc": {"uid": "04A1B2C3D4E5F6", "memory": "hex bytes, 4 per block, from block 0"},
+//     "nfc": {"uid": "04A1B2C3D4E5F6", "password": "004E4643", "memory": "hex bytes, 4 per block, from block 0"},
+//         the tag's 4-byte password in hex: another one presented is not answered
 //     "dali": {"gears": [1, 2, 4], "current": 0, "groups": [0, 3], "master": [5, 3]}
 //         zone of each gear (0 excluded, 1 windows, 2 corridor, 4 blackboard), the gear shown,
 //         the groups joined, and the short and group address of the master a slave sees
@@ -332,7 +334,7 @@ namespace Plugin.BluetoothLE
                     nfc["memory"] = Hex(memory);
                     return One();
                 case 4:
-                    return One();
+                    return Hex(payload.Skip(1).ToArray()) == (string)nfc["password"] ? One() : null;
                 case 8:
                     return nfc["uid"] == null ? null : One(Bytes(nfc["uid"]));
             }

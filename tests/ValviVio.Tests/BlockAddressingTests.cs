@@ -16,8 +16,8 @@ namespace ValviVio.Tests
     [Collection("gateway")]
     public class BlockAddressingTests
     {
-        private const string NewGenerationBlock = "{'name':'Calberix-SIM','product':{'key':2,'nitoo':{'39':12}}}";
-        private const string OldGenerationBlock = "{'name':'Calberix-SIM','product':{'key':3}}";
+        private const string NewGenerationBlock = "{'name':'Calberix-SIM','pin':'123456','product':{'key':2,'nitoo':{'39':12}}}";
+        private const string OldGenerationBlock = "{'name':'Calberix-SIM','pin':'123456','product':{'key':3}}";
 
         [Fact]
         public void OneBlockIsAssignedInterrogatedAndErased()
@@ -73,12 +73,12 @@ namespace ValviVio.Tests
 
             App.Do("tap Save");
             App.Do("tap Save here");
-            Assert.Contains("Configuration saved", App.Do("tap EquipmentConfigurationPage_SetNameActionButton"));
+            // The save returns below the list, to the addressing file choice.
+            Assert.Contains("button Load the saved addressing", App.Do("tap EquipmentConfigurationPage_SetNameActionButton"));
             var lines = File.ReadAllLines(Path.Combine(App.Library, "ValviVio", "site.bclu"), Encoding.Latin1);
             Assert.Equal("ADRESSE;ZONE;NUMERO;REFERENCE;INFORMATION;ISADDRESSED;LASTUPDATE", lines[0]);
             Assert.StartsWith("300;Office;2;NG5000;desk;True;", lines[2]);
 
-            App.Do("back");
             App.Do("tap Load the saved addressing");
             var reopened = App.Do("pick SitesPage_ItemsList 0");
             Assert.Contains("== site.bclu ==", reopened);

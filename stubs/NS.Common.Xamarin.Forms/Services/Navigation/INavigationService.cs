@@ -53,10 +53,9 @@ namespace NS.Common.Xamarin.Forms.Services.Navigation
 
         /// <summary>
         /// Removes the pages between the first page of that view model type (itself too when
-        /// included) and the current page; the save popin's call (no flag) keeps the screen it
-        /// saves for, which then shows the save's toast.
+        /// included) and the current page.
         /// </summary>
-        void RemoveStackRangeFromIndex(Type viewModelType, bool included = false);
+        void RemoveStackRangeFromIndex(Type viewModelType, bool included = true);
 
         void RemoveViewModel<TViewModel>() where TViewModel : ViewModelBase;
     }

@@ -12,14 +12,10 @@ namespace NS.Common.Xamarin.Forms.Services.Navigation
     /// <summary>
     /// A master-detail page becomes the main page; other pages go on the detail NavigationPage
     /// (or on a NavigationPage main page), or on the application's modal stack. Pages are found
-    /// by ViewModelLocator's naming rule. Whatever closes a page (these methods or the back
-    /// button), the view model shown again gets OnResumeAfterNavigationGoBack.
+    /// by ViewModelLocator's naming rule.
     /// </summary>
     public class MasterDetailNavigationService : INavigationService
     {
-        private NavigationPage _watched;
-        private Application _watchedApplication;
-
         private static Application App => Application.Current;
 
         private static IReadOnlyList<Page> ModalStack => App.MainPage?.Navigation.ModalStack ?? new List<Page>();
@@ -85,7 +81,7 @@ namespace NS.Common.Xamarin.Forms.Services.Navigation
             return pages.Select(p => p.BindingContext).OfType<ViewModelBase>().ToList();
         }
 
-        public void RemoveStackRangeFromIndex(Type viewModelType, bool included = false)
+        public void RemoveStackRangeFromIndex(Type viewModelType, bool included = true)
         {
             var stack = Detail.Navigation.NavigationStack.ToList();
             int index = stack.FindIndex(p => p.BindingContext?.GetType() == viewModelType);
@@ -126,30 +122,7 @@ namespace NS.Common.Xamarin.Forms.Services.Navigation
             }
 
             if (App.MainPage is MasterDetailPage masterDetail) masterDetail.IsPresented = false;
-            Watch();
             await viewModel.OnNavigatedTo(navigationData);
         }
-
-        private void Watch()
-        {
-            if (_watchedApplication != App)
-            {
-                if (_watchedApplication != null) _watchedApplication.ModalPopped -= OnModalPopped;
-                App.ModalPopped += OnModalPopped;
-                _watchedApplication = App;
-            }
-            if (Detail != _watched)
-            {
-                if (_watched != null) _watched.Popped -= OnPopped;
-                Detail.Popped += OnPopped;
-                _watched = Detail;
-            }
-        }
-
-        private void OnPopped(object sender, NavigationEventArgs e) => Resume(((NavigationPage)sender).CurrentPage);
-
-        private void OnModalPopped(object sender, ModalPoppedEventArgs e) => Resume(VisiblePage);
-
-        private static void Resume(Page page) => (page?.BindingContext as ViewModelBase)?.OnResumeAfterNavigationGoBack(null);
     }
 }
