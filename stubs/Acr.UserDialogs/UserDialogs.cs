@@ -23,23 +23,11 @@ namespace Acr.UserDialogs
 
         public string Message { get; }
 
-        public Color? BackgroundColor { get; private set; }
-
-        public Color? MessageTextColor { get; private set; }
-
         public ToastPosition Position { get; set; }
 
-        public ToastConfig SetBackgroundColor(Color color)
-        {
-            BackgroundColor = color;
-            return this;
-        }
+        public ToastConfig SetBackgroundColor(Color color) => this;
 
-        public ToastConfig SetMessageTextColor(Color color)
-        {
-            MessageTextColor = color;
-            return this;
-        }
+        public ToastConfig SetMessageTextColor(Color color) => this;
     }
 
     public class UserDialogs

@@ -21,8 +21,6 @@ namespace DistCloud
 
         public string DrupalUrl { get; set; }
 
-        public string TechnicalUrl { get; private set; }
-
         /// <summary>
         /// The dispatcher names where the portal's services are; here it must be a folder that exists.
         /// </summary>
@@ -33,7 +31,6 @@ namespace DistCloud
             {
                 throw new DirectoryNotFoundException(dispatcherUrl);
             }
-            TechnicalUrl = dispatcherUrl;
         }
 
         public RegistrationResult RegisterInstallation(InstallationDescription installation)
@@ -92,13 +89,9 @@ namespace DistCloud
     {
         public ProductCalberix(string mac, ProductModel model, ProductSoftware software)
         {
-            Mac = mac;
-            Model = model;
             Software = software;
         }
 
-        public string Mac { get; }
-        public ProductModel Model { get; }
         public ProductSoftware Software { get; }
     }
 
@@ -106,14 +99,7 @@ namespace DistCloud
     {
         public ProductModel(string reference, string brand, string platform)
         {
-            Reference = reference;
-            Brand = brand;
-            Platform = platform;
         }
-
-        public string Reference { get; }
-        public string Brand { get; }
-        public string Platform { get; }
     }
 
     public class ProductSoftware

@@ -8,15 +8,15 @@ using Xunit;
 namespace ValviVio.Tests
 {
     /// <summary>
-    /// Light-sensor calibration (jobs J20, J21): a Nitoo sensor whose setpoint (index 25) is 60 × 5
+    /// Light-sensor calibration: a Nitoo sensor whose setpoint (index 25) is 60 × 5
     /// lux, and a CP sensor whose table 11 reads 0 at offset 1 (settled) and a learn level of 512
     /// at offset 2.
     /// </summary>
     [Collection("gateway")]
     public class CalibrationJobTests
     {
-        private const string Nitoo = "{'name':'Calberix-SIM','battery':2,'lux':300,'product':{'key':2,'variant':1,'reference':'0A1B2C120000','nitoo':{'31/25':60}}}";
-        private const string Cp = "{'name':'Calberix-SIM','battery':2,'lux':300,'product':{'key':4,'cp':{'tables':{'0':'1401 0201','11':'00000002'},'writes':{'4':[1,43],'254':[1,82],'207':[1,84]}}}}";
+        private const string Nitoo = "{'name':'Calberix-SIM','pin':'123456','battery':2,'lux':300,'product':{'key':2,'variant':1,'reference':'0A1B2C120000','nitoo':{'31/25':60}}}";
+        private const string Cp = "{'name':'Calberix-SIM','pin':'123456','battery':2,'lux':300,'product':{'key':4,'cp':{'tables':{'0':'1401 0201','11':'00000002'},'writes':{'4':[1,43],'254':[1,82],'207':[1,84]}}}}";
 
         [Fact]
         public void AutomaticCalibrationWritesTheGatewayLuxAndRatesTheSetpoint()

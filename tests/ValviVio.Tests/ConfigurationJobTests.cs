@@ -20,7 +20,7 @@ namespace ValviVio.Tests
     {
         // Nitoo light sensor 0A1B2C: mode AUTO, delay 60 s, outputs 1+4, offset -10, setpoint and
         // daylight (factor 5), switch-off in 10:30:00.
-        private const string Nitoo = "{'key':2,'variant':1,'reference':'0A1B2C120000','nitoo':{'31/20':0,'31/21':600,'31/22':5,'31/23':-10,'31/25':60,'31/27':300,'31':'0A1E00'}}";
+        private const string Nitoo = "{'key':2,'variant':1,'reference':'0A1B2C120000','nitoo':{'31/20':0,'31/21':600,'31/22':5,'31/23':-10,'31/24':1,'31/25':60,'31/26':130,'31/27':300,'31':'0A1E00'}}";
 
         // CP light sensor 20-1 (table 0); table 1: mode 1 at 10, time-out 300 at 12, level 450 at
         // 43. The mode's write code (20) is mapped nowhere, so that write does not take.
@@ -46,7 +46,8 @@ namespace ValviVio.Tests
         }
 
         [Theory]
-        [InlineData("nitoo", "== Light sensor ==", "Mode | Automatic", "Switch-off delay | 600", "Daylight setpoint (lx) | 300", "Measure offset (lx) | -10", "Measured daylight (lx) | 1500")]
+        [InlineData("nitoo", "== Light sensor ==", "Mode | Automatic", "Switch-off delay | 600", "Daylight setpoint (lx) | 300", "Measure offset (lx) | -10", "Measured daylight (lx) | 1500",
+            "Battery | Level | Rechargeable battery | 66%")]
         [InlineData("cp", "== CP light sensor ==", "Detection mode | Presence", "Time-out (s) | 300", "Light level (lx) | 450")]
         [InlineData("nfc", "== 062500 ==", "ID | 1234", "Standby light level (%) | 80", "IPv4 address | 192.168.1.10", "IPv6 address | 2001:0DB8:0000:0000:0000:0000:0000:0001",
             "SIM code | 1234", "Name | Hall A", "Commissioning page | https://eliot.local", "Serial number | SN000042", "MAC address | 0004A3010203")]
@@ -109,6 +110,18 @@ namespace ValviVio.Tests
         }
 
         [Fact]
+        public void SwitchIsToggledUploadedAndReadBack()
+        {
+            Assert.Contains("switch EquipmentConfigurationPage_ParameterSwitchValueLabel: on", Open(Nitoo));
+
+            var screen = Do("toggle EquipmentConfigurationPage_ParameterSwitchValueLabel", "tap EquipmentConfigurationPage_UploadButton", "tap Transfer the changes", "wait 2");
+
+            Assert.Contains("Transfer succeeded", screen);
+            Assert.Equal(0, (int)App.Gateway.State["product"]["nitoo"]["31/24"]);
+            Assert.Contains("switch EquipmentConfigurationPage_ParameterSwitchValueLabel: off", Do("tap Close", "back", "tap See details"));
+        }
+
+        [Fact]
         public void CommunicationTestLogsItsCyclesToTheDownloadFolder()
         {
             Open(Nitoo);
@@ -147,22 +160,19 @@ namespace ValviVio.Tests
         {
             Open(Nitoo);
             Do("tap Mode", "pick DictionaryPage_ChoiceList 2", "tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 4");
-            var screen = Do("tap Save here", "type \"New name\" office", "tap Save");
-
-            Assert.Contains("== Light sensor ==", screen);
-            Assert.Contains("Configuration saved", screen);
+            // The save returns below the configuration screen, to the product found.
+            Assert.Contains("== DEVICE FOUND ==", Do("tap Save here", "type \"New name\" office", "tap Save"));
             Assert.Contains("\"ID_MODE\": \"2\"", File.ReadAllText(Path.Combine(App.Library, "ValviVio", "office.clu")));
 
-            screen = Do("tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 3");
+            var screen = Do("tap See details", "tap Mode", "pick DictionaryPage_ChoiceList 2", "tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 3");
             var archive = screen.Split("intent: ").Last().Split("fileprovider")[1].Split(')')[0];
             Assert.Contains("android.intent.action.SEND", screen);
             using (var zip = ZipFile.OpenRead(archive))
                 Assert.Equal(new[] { ".clu", ".json" }, zip.Entries.Select(e => Path.GetExtension(e.Name)).OrderBy(e => e));
 
             Do("tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 5", "tap FloorsPage_FileCheckBox", "tap Save");
-            screen = Do("tap Save here", "type \"New name\" mode", "tap Save");
-
-            Assert.Contains("Configuration saved", screen);
+            // The macro's save closes its favourites and shows the toast on the configuration.
+            Assert.Contains("Configuration saved", Do("tap Save here", "type \"New name\" mode", "tap Save"));
             var macro = File.ReadAllText(Path.Combine(App.Library, "Favorites", "mode.mclu"));
             Assert.Contains("\"ID_MODE\": \"2\"", macro);
             Assert.DoesNotContain("ID_DELAY", macro);
@@ -175,7 +185,7 @@ namespace ValviVio.Tests
             Directory.CreateDirectory(Path.Combine(App.Library, "ValviVio"));
             File.WriteAllText(Path.Combine(App.Library, "ValviVio", "sensor-cp.clu"), "{'Reference':'20-1','SoftwareVersion':'2.1','ApplicationKey':4,'Values':{}}");
             Do("tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 4", "tap Save here", "type \"New name\" office", "tap Save");
-            Do("tap Mode", "pick DictionaryPage_ChoiceList 2", "tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 2");
+            Do("tap See details", "tap Mode", "pick DictionaryPage_ChoiceList 2", "tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 2");
 
             var screen = Do("pick SitesPage_ItemsList 0");
             Assert.Contains("list EquipmentConfigurationComparePage_DifferenceOnlyConfigurationList\n  [0] Detection #EquipmentConfigurationComparePage_MainTitleCell\n  [1] Mode | Off | Automatic #", screen);
@@ -194,7 +204,7 @@ namespace ValviVio.Tests
             Connect(Nitoo);
             var saved = Path.Combine(App.Library, "ValviVio", "office.clu");
             Directory.CreateDirectory(Path.GetDirectoryName(saved));
-            File.WriteAllText(saved, "{'Reference':'0A1B2C','SoftwareVersion':'12','ApplicationKey':2,'NitooVariantCode':1,'Values':{'ID_MODE':'1','ID_DELAY':'300','ID_OUTPUTS':'3','ID_LUX_OFFSET':'5','ID_SETPOINT':'80','ID_SCHEDULE':'" + DateTime.Now.AddHours(2) + "'}}");
+            File.WriteAllText(saved, "{'Reference':'0A1B2C','SoftwareVersion':'12','ApplicationKey':2,'NitooVariantCode':1,'Values':{'ID_MODE':'1','ID_DELAY':'300','ID_OUTPUTS':'3','ID_LUX_OFFSET':'5','ID_SETPOINT':'80','ID_LED':'1','ID_SCHEDULE':'" + DateTime.Now.AddHours(2) + "'}}");
 
             var screen = Do("tap Load settings", "pick SitesPage_ItemsList 0");
             Assert.Contains("Mode | Manual", screen);
@@ -213,7 +223,7 @@ namespace ValviVio.Tests
 
         private static string Product(string family) => family == "nitoo" ? Nitoo : family == "cp" ? Cp : Nfc();
 
-        private static string Gateway(string product) => "{'name':'Calberix-SIM','firmware':'1.4.0','battery':3" + (product == null ? "" : ",'product':" + product) + "}";
+        private static string Gateway(string product) => "{'name':'Calberix-SIM','pin':'123456','firmware':'1.4.0','battery':3" + (product == null ? "" : ",'product':" + product) + "}";
 
         // NFC emergency light 062500: header, allocation table, identification, configuration
         // (level 80, 192.168.1.10, 2001:db8::1, SIM 1234, name, page) and commissioning clusters.
@@ -224,7 +234,7 @@ namespace ValviVio.Tests
             Convert.FromHexString("500000000A01A8C020010DB8000000000000000000000001").CopyTo(memory, 76);
             foreach (var (block, text) in new[] { (7, "NFCID01|PN062500|ID1234|SW1.0|MAC0004A3010203|||"), (25, "1234"), (27, "Hall A"), (31, "https://eliot.local"), (39, "SN000042"), (45, "0004A3010203") })
                 Encoding.ASCII.GetBytes(text).CopyTo(memory, block * 4);
-            return "{'key':5,'nfc':{'uid':'04A1B2C3D4E5F6','memory':'" + Convert.ToHexString(memory) + "'}}";
+            return "{'key':5,'nfc':{'uid':'04A1B2C3D4E5F6','password':'004E4643','memory':'" + Convert.ToHexString(memory) + "'}}";
         }
 
         /// <summary>

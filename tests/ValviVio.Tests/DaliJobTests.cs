@@ -8,14 +8,14 @@ using Xunit;
 namespace ValviVio.Tests
 {
     /// <summary>
-    /// The DALI jobs against a simulated master (type 0109) or slave (010C): its gears by zone
+    /// The DALI jobs against a simulated master (type 0109, or 010D with one zone) or slave (010C): its gears by zone
     /// (1 windows, 2 corridor, 4 blackboard, 0 excluded), its groups and the master it sees.
     /// </summary>
     [Collection("gateway")]
     public class DaliJobTests
     {
         private static string Detector(int type, int role, string dali = "'gears':[1,2,4,2,0],'groups':[0,3],'master':[5,3]", string lights = "{}") =>
-            "{'name':'Calberix-SIM','firmware':'1.4.0','battery':3,'lights':" + lights + ",'product':{'key':2,'variant':2," +
+            "{'name':'Calberix-SIM','pin':'123456','firmware':'1.4.0','battery':3,'lights':" + lights + ",'product':{'key':2,'variant':2," +
             $"'nitoo':{{'31/256':{type},'31/259':261,'31/290':{role}}},'dali':{{{dali}}}}}}}";
 
         private static readonly string Master = Detector(0x0109, 0), Slave = Detector(0x010C, 1);
@@ -76,6 +76,30 @@ namespace ValviVio.Tests
             Assert.Contains("Create a DALI installation", App.Do("tap Close"));
             Assert.Equal(new[] { "F0703A", "F0703D", "F0B03B0200", "F0703D", "F0B03CFFFF", "F0703D", "F0703E", "F07008" },
                 Sent().Where(f => f.StartsWith("F0703") || f.StartsWith("F0B03") || f == "F07008"));
+        }
+
+        /// <summary>
+        /// A one-zone master (010D) offers the windows zone alone, to put gears in and to verify.
+        /// </summary>
+        [Fact]
+        public void OneZoneMasterInstallsAndVerifiesItsOnlyZone()
+        {
+            Assert.Contains("One-zone DALI master", Detect(Detector(0x010D, 0)));
+            App.Do("tap OK");
+            App.Do("tap MasterDaliHomePage_CreateInstallationBtn");
+            var screen = App.Do("tap Begin the installation");
+            Assert.DoesNotContain("ToCorridorBtn", screen);
+            Assert.Contains("ToWindowBtn\n1\n", screen);
+
+            App.Do("tap LaunchingLigthingPage_NextDetectorBtn");
+            Assert.Contains("ToWindowBtn\n2\n", App.Do("tap LaunchingLigthingPage_ToWindowBtn"));
+            Assert.Equal(new[] { 1, 1, 4, 2, 0 }, Dali["gears"].Select(g => (int)g));
+
+            App.Do("tap Close");
+            screen = App.Do("tap MasterDaliHomePage_VerificationDaliBtn");
+            Assert.DoesNotContain("SendOnToCorridordBtn", screen);
+            Assert.Contains("button 100% #VerificationDaliPage_SendInfoToWindowBtn", App.Do("tap VerificationDaliPage_SendOnToWindowBtn"));
+            Assert.True((bool)App.Gateway.State["lights"]["241"]);
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace ValviVio.Tests
     [Collection("gateway")]
     public class FileLibraryJobTests
     {
-        private const string Gateway = "{'name':'Calberix-SIM','firmware':'1.4.0','battery':3,'product':{'key':2,'reference':'0A1B2C120000'}}";
+        private const string Gateway = "{'name':'Calberix-SIM','pin':'123456','firmware':'1.4.0','battery':3,'product':{'key':2,'reference':'0A1B2C120000'}}";
 
         private static string Mine => Path.Combine(App.Library, "ValviVio");
 

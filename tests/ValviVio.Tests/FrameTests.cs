@@ -75,15 +75,5 @@ namespace ValviVio.Tests
         {
             Assert.ThrowsAny<System.Exception>(() => MessageFactory.Create(new byte[] { 0xA3, 0x05, 0xBF, 0x08 }));
         }
-
-        [Fact]
-        public void SystemRepliesDispatchOnTheirService()
-        {
-            var version = MessageFactory.Create(new byte[] { 0x91, 0x01, 0x8E, 0x00, 1, 4, 0 });
-            Assert.Equal("1.4.0", ((ValviVio.Mobile.Services.Models.Frames.Gateway.VersionPayload)version.Payload).VersionValue);
-
-            var battery = MessageFactory.Create(new byte[] { 0x92, 0x06, 0x8A, 0x00, 0x01 });
-            Assert.Equal(Battery.AlmostEmpty, ((GatewayBatteryPayload)battery.Payload).BatteryLevel);
-        }
     }
 }

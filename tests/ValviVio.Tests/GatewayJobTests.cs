@@ -16,7 +16,7 @@ namespace ValviVio.Tests
     [Collection("gateway")]
     public class GatewayJobTests
     {
-        private const string Gateway = "{'name':'Calberix-SIM','firmware':'1.4.0','battery':2,'lux':300,'product':{'key':2,'reference':'0A1B2C120000'}}";
+        private const string Gateway = "{'name':'Calberix-SIM','pin':'123456','firmware':'1.4.0','battery':2,'lux':300,'product':{'key':2,'reference':'0A1B2C120000'}}";
 
         [Fact]
         public void ScanWithoutGatewaySaysSo()
@@ -94,12 +94,16 @@ namespace ValviVio.Tests
         }
 
         [Fact]
-        public void LuxMeterShowsTheGatewayLux()
+        public void LuxMeterShowsTheGatewayLuxAndZeroWhenUnanswered()
         {
             Connect();
             Assert.Contains("300 Lux", App.Do("tap Luminosity"));
             App.Gateway.State["lux"] = 1234;
             Assert.Contains("1234 Lux", App.Do("tap Read the luminosity"));
+            // A request the gateway leaves unanswered times out; the meter then reads 0.
+            App.Gateway.State.Remove("lux");
+            App.Do("tap Read the luminosity");
+            Assert.Contains("0 Lux", App.Do("wait 2"));
         }
 
         /// <summary>

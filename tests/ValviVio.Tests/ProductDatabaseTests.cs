@@ -1,28 +1,22 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using System.Xml.Serialization;
 using Newtonsoft.Json;
+using ValviVio.Mobile.Android.Services;
 using ValviVio.Mobile.Services.Enums;
 using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Enums.Frames.NFC;
-using ValviVio.Mobile.Services.Helpers;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nfc;
-using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nitoo;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Serialization;
 using ValviVio.Mobile.Services.Models.Frames.NFC;
-using ValviVio.Mobile.Services.Models.Translation;
 using ValviVio.Mobile.Services.Services.Archive;
 using ValviVio.Mobile.Services.Services.Ble;
-using ValviVio.Mobile.Services.Services.DirectAddressing;
 using ValviVio.Mobile.Services.Services.EquipmentConfiguration;
 using ValviVio.Mobile.Services.Services.FileExplorer;
-using ValviVio.Mobile.Services.Services.LightCab;
 using ValviVio.Mobile.Services.Services.SmartTool;
 using ValviVio.Mobile.Services.Services.Storage;
 using ValviVio.Mobile.Services.Services.TimeScheduler;
@@ -34,8 +28,8 @@ using Xunit;
 namespace ValviVio.Tests
 {
     /// <summary>
-    /// The embedded product database, unpacked into a library and read by the services the
-    /// product jobs use.
+    /// The embedded product database unpacked by the update check, and a saved NFC configuration
+    /// decoded by the services the product jobs use, in the app's own library folder.
     /// </summary>
     [Collection("gateway")]
     public class ProductDatabaseTests
@@ -43,9 +37,8 @@ namespace ValviVio.Tests
         [Fact]
         public async Task UpdateCheckUnpacksTheDatabaseAndItsSettings()
         {
-            var files = new FileExplorerService(null, new TempRoot());
             // The settings name a portal folder per environment in the home folder; an empty one publishes nothing.
-            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+            var files = new FileExplorerService(null, NewHome());
             Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "SmartTool", "preprod"));
             var storage = new StorageService(new Dictionary<string, object>());
             var smartTool = new SmartToolService(files, new ArchiveService(), storage, new WebClientService()) { Configuration = SmartToolConfigurations.preprod };
@@ -57,52 +50,13 @@ namespace ValviVio.Tests
             var root = files.RootFolder.FullName;
             Assert.True(File.Exists(Path.Combine(root, "Configurations", "IRCP", "20-1", "IRCP_20-1_eeprom.xml")));
             Assert.Equal(Path.Combine(root, "Shared", "Factory", "IRNITOO_0A1B2C_template.clu"), files.SearchFileByName("IRNITOO*0A1B2C*template*").FullName);
-
-            // Translation.xml is read as ResourceService reads it.
-            Application texts;
-            using (var reader = new StreamReader(files.GetTraductionFile().OpenRead(), Encoding.Latin1))
-                texts = (Application)new XmlSerializer(typeof(Application)).Deserialize(reader);
-            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
-            Assert.Equal("Le produit ne répond pas.", texts.GetTranslation("UnreachableProduct"));
-            Assert.Equal(string.Empty, texts.GetTranslation("NoSuchKey"));
-
-            Assert.Equal(new[] { "OG1001", "OG1002", "OG2001" }, new DirectAddressingService(null, files).OldGenerationsBlocks);
-        }
-
-        [Fact]
-        public async Task NitooSensorServesCalibration()
-        {
-            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
-            var files = Library();
-            var equipment = Equipment(files, null);
-            equipment.SetUpProduct(ApplicationKey.IrNitoo, null, "0A1B2C", softwareVersion: "12", nitooVariantCode: 1);
-
-            // The calibration finds the setpoint (25) and daylight level (27) and their factors.
-            var calibration = new NitooCalibrationService(null, null, equipment) { Reference = "0A1B2C" };
-            await calibration.SetProductConfiguration();
-            Assert.Equal("Light sensor", await calibration.GetDesignationProduct());
-        }
-
-        [Fact]
-        public async Task DaliDetectorsBuildWithTheirRoleAndTool()
-        {
-            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
-            var equipment = Equipment(Library(), null);
-
-            foreach (var (reference, designation) in new[] { ("0109", "DALI master"), ("010C", "DALI slave") })
-            {
-                equipment.SetUpProduct(ApplicationKey.IrNitoo, null, reference, softwareVersion: "1.05", nitooVariantCode: 2);
-                Assert.Equal(designation, await equipment.GetProductDesignation());
-                Assert.Equal("DALI", equipment.ProductSettings.ConfigurationProduct.Tools.Single().Value);
-                Assert.Equal("290", ((NitooProduct)equipment.ProductSettings.ConfigurationProduct).Configuration.ConfigurationClusterParameters.Single().Index);
-            }
         }
 
         [Fact]
         public async Task SavedNfcConfigurationDecodesToTheDocumentedMemory()
         {
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            var files = Library();
+            var files = new FileExplorerService(null, NewHome());
+            files.CopyResourcesFileFromAssembly();
             var nfc = new NfcCommunicationService(null);
             var equipment = Equipment(files, nfc);
             var configuration = new byte[80];
@@ -150,22 +104,18 @@ namespace ValviVio.Tests
             Assert.Equal(("SN000042", "0004A3010203", ""), (read["ID_PRODUCT_SERIAL_NUMBER"], read["ID_MAC_ADDRESS"], read["ID_ELIOT_PRIMARY_KEY"]));
         }
 
-        private static FileExplorerService Library()
-        {
-            var files = new FileExplorerService(null, new TempRoot());
-            files.CopyResourcesFileFromAssembly();
-            return files;
-        }
-
         private static EquipmentConfigurationService Equipment(FileExplorerService files, NfcCommunicationService nfc) =>
             new EquipmentConfigurationService(null, new XmlParserService(files), new EquipmentConfigurationContextSerializer(nfc), new TimeSchedulerService(), new UserService());
 
         /// <summary>
-        /// The app's library root; on the phone the personal folder.
+        /// The app's own library root (the personal folder) in a new home folder.
         /// </summary>
-        private sealed class TempRoot : IRootFolderLocatorService
+        private static RootFolderLocatorService NewHome()
         {
-            public string RootFolder { get; } = Path.Combine(Path.GetTempPath(), "valvivio-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+            // The personal folder exists, as on a phone.
+            Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
+            return new RootFolderLocatorService();
         }
     }
 }

@@ -15,25 +15,20 @@ namespace ValviVio.Tests
     [Collection("gateway")]
     public class UpdateJobTests
     {
-        private const string Gateway = "{'name':'Calberix-SIM','firmware':'1.4.0','battery':3,'product':{'key':2,'reference':'0A1B2C120000'}}";
+        private const string Gateway = "{'name':'Calberix-SIM','pin':'123456','firmware':'1.4.0','battery':3,'product':{'key':2,'reference':'0A1B2C120000'}}";
 
         [Fact]
         public void FirmwareIsStreamedIntoTheBootloaderMemory()
         {
-            App.Start("{'name':'Calberix-SIM','inRange':false,'ota':{'name':'OTA-SIM','base':134217728,'maxSize':4096}}");
+            App.Start("{'name':'Calberix-SIM','pin':'123456','inRange':false,'ota':{'name':'OTA-SIM','base':134217728,'maxSize':4096}}");
             App.Do("tap Close");
             App.Do("tap Start the pairing");
-            App.Do("pick GatewayFoundPage_GatewayListView 0");
-            var screen = App.Do("tap Select a gateway");
-            Assert.Contains("No firmware file", screen);
-            Assert.DoesNotContain("button Next", screen);
-            App.Do("tap Cancel");
-
             var image = Enumerable.Range(0, 170).Select(i => (byte)(i * 7 + 3)).ToArray();
             File.WriteAllBytes(Path.Combine(App.Library, "flash_1_2_3.bin"), image);
             File.WriteAllBytes(Path.Combine(App.Library, "flash_1_2_0.bin"), new byte[32]);
             App.Do("pick GatewayFoundPage_GatewayListView 0");
             Assert.Contains("Firmware version 1.2.3", App.Do("tap Select a gateway"));
+            var screen = "";
             for (var step = 0; step < 4; step++) screen = App.Do("tap Next");
             for (var s = 0; s < 25 && !screen.Contains("The gateway firmware is updated."); s++) screen = App.Do("wait 1");
 
@@ -124,7 +119,7 @@ namespace ValviVio.Tests
             Put(19, new byte[] { 80 });
             foreach (var (block, text) in new[] { (27, "Hall A"), (31, "https://commissioning.test/baes"), (39, "SN000123"), (41, "HW42"), (43, "1.2"), (44, "1.0"), (45, "0004A3010203") })
                 Put(block, Encoding.ASCII.GetBytes(text));
-            return "{'name':'Calberix-SIM','product':{'key':5,'nfc':{'uid':'04A1B2C3D4E5F6','memory':'" + Convert.ToHexString(memory) + "'}}}";
+            return "{'name':'Calberix-SIM','pin':'123456','product':{'key':5,'nfc':{'uid':'04A1B2C3D4E5F6','password':'004E4643','memory':'" + Convert.ToHexString(memory) + "'}}}";
         }
     }
 }

@@ -151,13 +151,12 @@ namespace Android.Content
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
         public string Type { get; private set; }
-        public ActivityFlags Flags { get; private set; }
 
         public Intent AddCategory(string category) { _categories.Add(category); return this; }
 
         public Intent SetType(string type) { Type = type; return this; }
 
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
+        public Intent SetFlags(ActivityFlags flags) => this;
 
         public Intent PutExtra(string name, IParcelable value) { _extras[name] = value; return this; }
 

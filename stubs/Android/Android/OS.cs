@@ -31,11 +31,9 @@ namespace Android.OS
 
         public class WakeLock : Java.Lang.Object
         {
-            public bool IsHeld { get; private set; }
+            public void Acquire() { }
 
-            public void Acquire() => IsHeld = true;
-
-            public void Release() => IsHeld = false;
+            public void Release() { }
         }
     }
 }
@@ -95,12 +93,9 @@ namespace Android.Views
 
     public class Window
     {
-        public Graphics.Color StatusBarColor { get; private set; }
-        public WindowManagerFlags Flags { get; private set; } = WindowManagerFlags.Fullscreen;
+        public void SetStatusBarColor(Graphics.Color color) { }
 
-        public void SetStatusBarColor(Graphics.Color color) => StatusBarColor = color;
-
-        public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
+        public void ClearFlags(WindowManagerFlags flags) { }
     }
 }
 
@@ -129,11 +124,7 @@ namespace Android.Graphics
 {
     public struct Color
     {
-        public Color(int r, int g, int b) { R = (byte)r; G = (byte)g; B = (byte)b; }
-
-        public byte R { get; }
-        public byte G { get; }
-        public byte B { get; }
+        public Color(int r, int g, int b) { }
     }
 }
 
@@ -165,19 +156,15 @@ namespace Android.Webkit
 {
     public class WebView
     {
-        public static bool WebContentsDebuggingEnabled { get; private set; }
-
-        public static void SetWebContentsDebuggingEnabled(bool enabled) => WebContentsDebuggingEnabled = enabled;
+        public static void SetWebContentsDebuggingEnabled(bool enabled) { }
     }
 
     public class CookieManager
     {
         public static CookieManager Instance { get; } = new CookieManager();
-        public static bool AcceptFileSchemeCookies { get; private set; }
-        public bool AcceptCookie { get; private set; }
 
-        public static void SetAcceptFileSchemeCookies(bool accept) => AcceptFileSchemeCookies = accept;
+        public static void SetAcceptFileSchemeCookies(bool accept) { }
 
-        public void SetAcceptCookie(bool accept) => AcceptCookie = accept;
+        public void SetAcceptCookie(bool accept) { }
     }
 }

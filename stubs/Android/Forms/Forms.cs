@@ -35,8 +35,6 @@ namespace Xamarin.Forms
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             DependencyService.Register<IDeserializer, PropertyStore>();
-            // Android's runtime carries the legacy code pages (the NFC frames' text is cp437).
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         }
 
         private sealed class PlatformServices : IPlatformServices

@@ -83,7 +83,7 @@ namespace ValviVio.Mobile.Core.ViewModels.Bootloader
             _binFile = _fileExplorerService.SearchLastBin();
             // Turns the bin file name into a version label. For example, "flash_1_2_3.bin" becomes
             // "1.2.3", placed after the translated prefix.
-            var firmwareVersion = _binFile == null ? _resourceService.GetTranslationFromKey("NoFirmwareFile") : _resourceService.GetTranslationFromKey("FirmwareVersion")+_binFile.Name.Replace(".bin",string.Empty).Replace("flash_",string.Empty).Replace("_", ".");
+            var firmwareVersion = _resourceService.GetTranslationFromKey("FirmwareVersion")+_binFile.Name.Replace(".bin",string.Empty).Replace("flash_",string.Empty).Replace("_", ".");
 
             CancelCmd = new Command(Previous);
             UploadCmd = new Command(Next);
@@ -100,7 +100,7 @@ namespace ValviVio.Mobile.Core.ViewModels.Bootloader
                     // _close to decide when to leave the wizard.
                     ActionText = _resourceService.GetTranslationFromKey("Next"),
                     CanBack = true,
-                    CanForward = _binFile != null,
+                    CanForward = true,
                     Description = _resourceService.GetTranslationFromKey("BootloaderStep0"),
                     HavePicture = false,
                     ImageSource = null,

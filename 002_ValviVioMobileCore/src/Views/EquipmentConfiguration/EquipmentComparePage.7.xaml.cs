@@ -6,12 +6,12 @@ using Xamarin.Forms.Xaml;
 namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration {
     public partial class EquipmentComparePage : ContentPage {
 
+        private DataTemplate DisabledParameterDataTemplate { get; set; }
+
         /// <summary>
         /// InitializeComponent must run first so the page's Resources are loaded before the
         /// template looks up styles in them.
         /// </summary>
-        private DataTemplate DisabledParameterDataTemplate { get; set; }
-
         private void InitializeDisabledParameterDataTemplate() {
             // The template factory runs once per cell the list creates, so every lookup below is
             // repeated for each row and each row gets its own grid and labels.

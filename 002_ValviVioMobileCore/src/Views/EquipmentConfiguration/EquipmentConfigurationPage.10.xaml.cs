@@ -60,8 +60,7 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 				foreach (object parent in parentValues)
 				{
 					VisualElement provider = parent as VisualElement;
-					// IsResourcesCreated is checked first so a provider with no dictionary yet is
-					// skipped rather than made to create an empty one.
+					// A provider whose dictionary lacks the key is skipped.
 					if (provider != null && provider.Resources != null && provider.Resources.TryGetValue(key, out object value))
 					{
 						return value;

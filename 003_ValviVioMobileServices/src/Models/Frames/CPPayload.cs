@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValviVio.Mobile.Services.Models.Frames;
 
 namespace ValviVio.Mobile.Services.Models.Frames
 {

@@ -47,10 +47,10 @@ namespace ValviVio.Mobile.Services.Models.Frames.Gateway
             value = BitConverter.ToUInt16(new byte[] { _payload[1], _payload[0] }, 0);
             return true;
         }
-    
+
         public override byte[] GeneratePayload()
         {
             throw new NotImplementedException();
         }
-}
+    }
 }

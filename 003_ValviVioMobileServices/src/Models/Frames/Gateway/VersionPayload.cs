@@ -11,10 +11,10 @@ namespace ValviVio.Mobile.Services.Models.Frames.Gateway
         }
 
         public string VersionValue { get; set; }
-    
+
         public override byte[] GeneratePayload()
         {
             throw new NotImplementedException();
         }
-}
+    }
 }
