@@ -73,12 +73,19 @@ namespace ValviVio.Tests
 
             App.Do("tap Save");
             App.Do("tap Save here");
-            // The save returns below the list, to the addressing file choice.
-            Assert.Contains("button Load the saved addressing", App.Do("tap EquipmentConfigurationPage_SetNameActionButton"));
+            // The save returns to the list, titled with the new file, which its next Save overwrites.
+            var saved = App.Do("tap EquipmentConfigurationPage_SetNameActionButton");
+            Assert.Contains("== site.bclu ==", saved);
+            Assert.Contains("Configuration saved", saved);
             var lines = File.ReadAllLines(Path.Combine(App.Library, "ValviVio", "site.bclu"), Encoding.Latin1);
             Assert.Equal("ADRESSE;ZONE;NUMERO;REFERENCE;INFORMATION;ISADDRESSED;LASTUPDATE", lines[0]);
             Assert.StartsWith("300;Office;2;NG5000;desk;True;", lines[2]);
 
+            File.Delete(Path.Combine(App.Library, "ValviVio", "site.bclu"));
+            App.Do("tap Save");
+            Assert.Equal(new[] { "site.bclu" }, Directory.GetFiles(Path.Combine(App.Library, "ValviVio")).Select(Path.GetFileName));
+
+            App.Do("back");
             App.Do("tap Load the saved addressing");
             var reopened = App.Do("pick SitesPage_ItemsList 0");
             Assert.Contains("== site.bclu ==", reopened);

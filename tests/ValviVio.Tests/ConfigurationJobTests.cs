@@ -160,11 +160,16 @@ namespace ValviVio.Tests
         {
             Open(Nitoo);
             Do("tap Mode", "pick DictionaryPage_ChoiceList 2", "tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 4");
-            // The save returns below the configuration screen, to the product found.
-            Assert.Contains("== DEVICE FOUND ==", Do("tap Save here", "type \"New name\" office", "tap Save"));
+            // An empty name is refused and nothing is written.
+            Assert.Contains("The name is invalid.", Do("tap Save here", "tap Save"));
+            Assert.False(Directory.Exists(Path.Combine(App.Library, "ValviVio")) && Directory.EnumerateFiles(Path.Combine(App.Library, "ValviVio")).Any());
+
+            var screen = Do("type \"New name\" office", "tap Save");
+            Assert.Contains("== Light sensor ==", screen);
+            Assert.Contains("Configuration saved", screen);
             Assert.Contains("\"ID_MODE\": \"2\"", File.ReadAllText(Path.Combine(App.Library, "ValviVio", "office.clu")));
 
-            var screen = Do("tap See details", "tap Mode", "pick DictionaryPage_ChoiceList 2", "tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 3");
+            screen = Do("tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 3");
             var archive = screen.Split("intent: ").Last().Split("fileprovider")[1].Split(')')[0];
             Assert.Contains("android.intent.action.SEND", screen);
             using (var zip = ZipFile.OpenRead(archive))
@@ -185,7 +190,7 @@ namespace ValviVio.Tests
             Directory.CreateDirectory(Path.Combine(App.Library, "ValviVio"));
             File.WriteAllText(Path.Combine(App.Library, "ValviVio", "sensor-cp.clu"), "{'Reference':'20-1','SoftwareVersion':'2.1','ApplicationKey':4,'Values':{}}");
             Do("tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 4", "tap Save here", "type \"New name\" office", "tap Save");
-            Do("tap See details", "tap Mode", "pick DictionaryPage_ChoiceList 2", "tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 2");
+            Do("tap Mode", "pick DictionaryPage_ChoiceList 2", "tap EquipmentConfigurationPage_MenuBtn", "pick EquipmentConfigurationPage_SubMenuList 2");
 
             var screen = Do("pick SitesPage_ItemsList 0");
             Assert.Contains("list EquipmentConfigurationComparePage_DifferenceOnlyConfigurationList\n  [0] Detection #EquipmentConfigurationComparePage_MainTitleCell\n  [1] Mode | Off | Automatic #", screen);

@@ -115,8 +115,8 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
             if (result)
             {
                 ResetSaveAs();
-                // Stack entries from the flow's view model onward are removed before GoBack, so
-                // going back lands below the originating screen.
+                // Stack entries above the flow's view model are removed before GoBack, so
+                // going back lands on the originating screen.
                 _navigationService.RemoveStackRangeFromIndex(typeToKill);
                 _navigationService.GoBack();
                 // The message is sent only after navigation, so receivers see the stack that is

@@ -302,7 +302,7 @@ namespace ValviVio.Mobile.Services.Services.FileExplorer
             // are accepted. Anything else makes the method return false without writing.
             var regex = new Regex(@"^[a-zA-Z0-9 _éèêàâÉÈÊÀÂ.]*$");
 
-            if (string.IsNullOrEmpty(newFileName) || regex.IsMatch(newFileName) == false)
+            if (string.IsNullOrEmpty(Path.GetFileNameWithoutExtension(newFileName)) || regex.IsMatch(newFileName) == false)
             {
                 return false;
             }

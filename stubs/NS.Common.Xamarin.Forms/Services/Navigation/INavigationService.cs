@@ -53,9 +53,10 @@ namespace NS.Common.Xamarin.Forms.Services.Navigation
 
         /// <summary>
         /// Removes the pages between the first page of that view model type (itself too when
-        /// included) and the current page.
+        /// included) and the current page; the save popin's call (no flag) keeps the screen it
+        /// saves for.
         /// </summary>
-        void RemoveStackRangeFromIndex(Type viewModelType, bool included = true);
+        void RemoveStackRangeFromIndex(Type viewModelType, bool included = false);
 
         void RemoveViewModel<TViewModel>() where TViewModel : ViewModelBase;
     }

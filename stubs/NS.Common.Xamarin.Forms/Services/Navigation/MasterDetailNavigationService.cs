@@ -81,7 +81,7 @@ namespace NS.Common.Xamarin.Forms.Services.Navigation
             return pages.Select(p => p.BindingContext).OfType<ViewModelBase>().ToList();
         }
 
-        public void RemoveStackRangeFromIndex(Type viewModelType, bool included = true)
+        public void RemoveStackRangeFromIndex(Type viewModelType, bool included = false)
         {
             var stack = Detail.Navigation.NavigationStack.ToList();
             int index = stack.FindIndex(p => p.BindingContext?.GetType() == viewModelType);
