@@ -46,12 +46,13 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
             }
             try
             {
-                // A failed send raises nothing here; the read-back in VerifyTransferCompleted is
-                // what reports the failure.
+                // A failed send is passed on to the caller, since the read-back in
+                // VerifyTransferCompleted does not compare values with the sent ones.
                 await NfcCommunicationService.SendProductMemory(_nfcUploadTransaction, _isBulkUploadMode, progressionWatcher);
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -74,9 +75,9 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
                     // We verify only the changed values
                     foreach (Parameter param in changedParameter)
                     {
-                        // The bit length is divided by 8 with integer division, so a 12-bit value
-                        // reads 1 byte and a length under 8 bits reads 0.
-                        IReadableByteContent content = await NfcCommunicationService.RequestClusterValue(_nfcUploadTransaction, Convert.ToInt16(param.StartBlocAddress), Convert.ToInt16(param.StartByteAddress), Convert.ToInt16(param.BitLength) / 8, progressionWatcher);
+                        // The bit length is rounded up to whole bytes, so a 12-bit value
+                        // reads 2 bytes and a length under 8 bits reads 1.
+                        IReadableByteContent content = await NfcCommunicationService.RequestClusterValue(_nfcUploadTransaction, Convert.ToInt16(param.StartBlocAddress), Convert.ToInt16(param.StartByteAddress), (Convert.ToInt16(param.BitLength) + 7) / 8, progressionWatcher);
                         EquipmentConfigurationService.TryReadAndAffectValue(new ClusterParameter()
                         {
                             DataType = param.DataType.ToString(),

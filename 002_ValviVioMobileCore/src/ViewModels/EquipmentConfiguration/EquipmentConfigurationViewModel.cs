@@ -605,9 +605,9 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
                     {
                         continue;
                     }
-                    // Length is in bits, and the request takes bytes. Example: a 16-bit parameter
-                    // reads 2 bytes.
-                    var read = await _nfcCommunicationService.RequestClusterValue(transaction, Convert.ToInt16(parameter.StartBlocAddress), Convert.ToInt16(parameter.StartByteAddress), Convert.ToInt16(parameter.Length) / 8);
+                    // Length is in bits, rounded up to whole bytes for the request. Example: a 16-bit
+                    // parameter reads 2 bytes and a 12-bit one 2.
+                    var read = await _nfcCommunicationService.RequestClusterValue(transaction, Convert.ToInt16(parameter.StartBlocAddress), Convert.ToInt16(parameter.StartByteAddress), (Convert.ToInt16(parameter.Length) + 7) / 8);
                     string value;
                     if (EquipmentConfigurationService.TryReadValue(parameter, read, out value))
                     {
