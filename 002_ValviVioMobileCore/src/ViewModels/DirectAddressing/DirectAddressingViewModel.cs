@@ -127,9 +127,8 @@ namespace ValviVio.Mobile.Core.ViewModels.DirectAddressing
                 }
             }
 
-            // Always re-enabled on the way out, even when the address was invalid when the command
-            // ran.
-            CanSubmit = true;
+            // Re-enabled on the way out only if the address typed now is valid.
+            CanSubmit = short.TryParse(BlockAddress, out _shortBlockAddress) && _shortBlockAddress < 1023 && _shortBlockAddress >= 0;
         }
 
         /// <summary>
@@ -168,7 +167,7 @@ namespace ValviVio.Mobile.Core.ViewModels.DirectAddressing
                 }
             }
 
-            CanSubmit = true;
+            CanSubmit = short.TryParse(BlockAddress, out _shortBlockAddress) && _shortBlockAddress < 1023 && _shortBlockAddress >= 0;
         }
 
         /// <summary>
