@@ -376,6 +376,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             MakeHeader();
             
             MakeList();
+            OnPropertyChanged(nameof(IsRetryBtnVisible));
             IsBusy = IsRetryBtnVisible;
         }
 
@@ -754,6 +755,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration
             {
                 _retry++;
                 await GetEquipementParametersAsync(ProductSettingsContext.ConfigurationProduct);
+                return;
             }
             if (_retry == 3)
             {
