@@ -135,9 +135,9 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.ParameterConfig
             {
                 VerifyParts();
 
-                // Groups are joined without separators and upper-cased, e.g. "fe80" and "1" become
-                // "FE801"; short groups are not padded.
-                var IPv6 = IPPart1 + IPPart2 + IPPart3 + IPPart4 + IPPart5 + IPPart6 + IPPart7 + IPPart8;
+                // Groups are padded to four digits, joined without separators and upper-cased,
+                // e.g. "fe80" and "1" become "FE800001".
+                var IPv6 = string.Concat(new[] { IPPart1, IPPart2, IPPart3, IPPart4, IPPart5, IPPart6, IPPart7, IPPart8 }.Select(p => p.PadLeft(4, '0')));
                 Parameter.Value = IPv6.ToUpper();
 
                 CloseView(obj);
