@@ -127,7 +127,11 @@ namespace ValviVio.Tests
             Open(Nitoo);
             Do("tap Mode", "pick DictionaryPage_ChoiceList 1", "tap EquipmentConfigurationPage_UploadButton");
             // The upload screen's qualification button (hidden unless IsTest) runs this command.
-            ((UploadConfigurationViewModel)App.Resolve<INavigationService>().GetCurrentViewModel()).QualificationCmd.Execute(null);
+            var upload = (UploadConfigurationViewModel)App.Resolve<INavigationService>().GetCurrentViewModel();
+            // The screen listens to every frame from its opening on, even left before a test.
+            upload.QualificationCmd.Execute(null);
+            Assert.Contains("Transfer succeeded", Do("back", "tap Transfer all", "wait 2"));
+            upload.QualificationCmd.Execute(null);
 
             Assert.Contains("Frame: 3", Do("type entry1 3", "type entry2 0", "tap both", "wait 1"));
 

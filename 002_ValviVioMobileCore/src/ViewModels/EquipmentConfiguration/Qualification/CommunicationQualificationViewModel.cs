@@ -47,7 +47,7 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.Qualification
         private bool _both;
         private bool _isWriting;
         private short _value;
-        private List<QualificationMessage> _messages;
+        private List<QualificationMessage> _messages = new List<QualificationMessage>();
         private string _dataType;
         private string _unit;
         private string _name;
