@@ -335,14 +335,13 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
             if (IsAlpha)
             {
                 Items = new ObservableCollection<FileExplorerItemViewModel>(FileExplorerService.GetCurrentFolders().SelectMany(BuildFolderViewModel).OrderBy(d => d.Name));
-                // ".bclu" files are requested only when the navigation extensions include them,
-                // and only in ascending order.
+                // ".bclu" files are requested only when the navigation extensions include them.
                 FileExplorerService.GetCurrentCLUAndMCLUFiles(_extensions.Contains(".bclu")).SelectMany(BuildFileViewModel).OrderBy(d => d.Name).ToList().ForEach(d => Items.Add(d));
             }
             else
             {
                 Items = new ObservableCollection<FileExplorerItemViewModel>(FileExplorerService.GetCurrentFolders().SelectMany(BuildFolderViewModel).OrderByDescending(d => d.Name));
-                FileExplorerService.GetCurrentCLUAndMCLUFiles(false).SelectMany(BuildFileViewModel).OrderByDescending(d => d.Name).ToList().ForEach(d => Items.Add(d));
+                FileExplorerService.GetCurrentCLUAndMCLUFiles(_extensions.Contains(".bclu")).SelectMany(BuildFileViewModel).OrderByDescending(d => d.Name).ToList().ForEach(d => Items.Add(d));
             }
 
             ComputeMoveFolders();
@@ -792,7 +791,8 @@ namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
 
             await _stockeurSpecificService.SaveFileInCloud(null, null, Path.Combine(rootFolder, zipName + AppResources.ExtensionArchiveProprietaire));
             
-            Directory.Delete(fullPath, true);
+            if (Directory.Exists(fullPath))
+                Directory.Delete(fullPath, true);
         }
 
         /// <summary>
