@@ -198,6 +198,7 @@ namespace ValviVio.Mobile.Core.ViewModels.LightsCalibrations.ManualCalibrations
             OnPropertyChanged(nameof(Measure1Value));
             OnPropertyChanged(nameof(Measure2Value));
             OnPropertyChanged(nameof(Measure3Value));
+            OnPropertyChanged(nameof(AverageValue));
         }
         
         public override Task OnNavigatedTo(object navigationData)
