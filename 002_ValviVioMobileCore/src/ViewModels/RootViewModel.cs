@@ -196,9 +196,9 @@ namespace ValviVio.Mobile.Core.ViewModels
             //if the app is on background, don't check the battery level.
             if (message.IsOnBackground)
             {
-                // Unlike elsewhere there is no null-conditional, so this assumes the timer already
-                // exists. Coming back to the foreground does not restart it here.
-                _batteryService.Timer.Stop();
+                // Timer may not exist yet if no polling was ever started, hence the
+                // null-conditional. Coming back to the foreground does not restart it here.
+                _batteryService.Timer?.Stop();
             }
         }
 
