@@ -10,6 +10,8 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration.ParameterConfigurati
     public partial class BaesPage : ContentPage
     {
         private readonly BaesViewModel _bindingContext;
+        private bool _animating;
+        private bool _animationLoopRunning;
 
         public BaesPage ()
         {
@@ -24,15 +26,40 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration.ParameterConfigurati
                 Animate().ContinueWith((agg) => { return Task.FromResult(true); });
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            if (Device.RuntimePlatform.Equals(Device.iOS))
+                Animate().ContinueWith((agg) => { return Task.FromResult(true); });
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            _animating = false;
+        }
+
 
         private async Task Animate()
         {
-            while (true)
+            _animating = true;
+            if (_animationLoopRunning)
+                return;
+            _animationLoopRunning = true;
+            try
             {
-                await gif.RotateTo(360, 1500, Easing.Linear);
-                // Snap back to 0 so the next turn to 360 moves again; from 360 it would stay
-                // still.
-                await gif.RotateTo(0, 0);
+                while (_animating)
+                {
+                    await gif.RotateTo(360, 1500, Easing.Linear);
+                    // Snap back to 0 so the next turn to 360 moves again; from 360 it would stay
+                    // still.
+                    await gif.RotateTo(0, 0);
+                }
+            }
+            finally
+            {
+                _animationLoopRunning = false;
             }
         }
     }
