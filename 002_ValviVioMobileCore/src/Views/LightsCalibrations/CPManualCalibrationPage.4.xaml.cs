@@ -128,7 +128,7 @@ namespace ValviVio.Mobile.Core.Views.LightsCalibrations
             // entry reacts as soon as the user types.
             var trigger = new DataTrigger(typeof(Entry))
             {
-                Binding = new Binding("Text.Length", source: source),
+                Binding = new Binding("Text.Length", source: source) { FallbackValue = 0 },
                 Value = "0"
             };
             trigger.Setters.Add(new Setter { Property = VisualElement.IsEnabledProperty, Value = false });
