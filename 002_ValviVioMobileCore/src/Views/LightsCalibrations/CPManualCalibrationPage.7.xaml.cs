@@ -113,8 +113,8 @@ namespace ValviVio.Mobile.Core.Views.LightsCalibrations
 #pragma warning disable CS4014
             // Fire-and-forget: the returned task is not awaited, so exceptions from the refresh
             // are not observed by this method. Also runs when the binding context is cleared,
-            // where the cast yields null and this call throws.
-            viewModel.ValueChangedCommand.ExecuteAsync();
+            // where the cast yields null and the refresh is skipped.
+            viewModel?.ValueChangedCommand.ExecuteAsync();
 #pragma warning restore CS4014
         }
 #endif
