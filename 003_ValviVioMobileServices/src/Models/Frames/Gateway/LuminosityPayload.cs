@@ -44,6 +44,11 @@ namespace ValviVio.Mobile.Services.Models.Frames.Gateway
         /// </summary>
         public bool TryReadUshort(out ushort value)
         {
+            if (_payload.Length < 2)
+            {
+                value = 0;
+                return false;
+            }
             value = BitConverter.ToUInt16(new byte[] { _payload[1], _payload[0] }, 0);
             return true;
         }
