@@ -1,3 +1,4 @@
+using System.Linq;
 using ValviVio.Mobile.Services.Enums.Frames;
 
 namespace ValviVio.Mobile.Services.Models.Frames
@@ -25,11 +26,10 @@ namespace ValviVio.Mobile.Services.Models.Frames
 
         protected override void DeserializePayload(byte[] receivedBytes)
         {
-            // Unlike the other messages, the whole frame, prefix included, is passed to the
-            // payload, so Laser1 is taken from the header byte.
-            if (receivedBytes.Length > 0)
+            // The four-byte prefix is skipped so that Laser1 is taken from the first payload byte.
+            if (receivedBytes.Length > 4)
             {
-                Payload = new LaserPayload(receivedBytes);
+                Payload = new LaserPayload(receivedBytes.Skip(4).ToArray());
             }
         }
 
