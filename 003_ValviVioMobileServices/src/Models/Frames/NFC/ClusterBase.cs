@@ -70,12 +70,12 @@ namespace ValviVio.Mobile.Services.Models.Frames.NFC
         }
 
         /// <summary>
-        /// Only a single byte whose bit range stays within bits 0-6 is merged bit by bit; anything
+        /// Only a single byte whose bit range stays within bits 0-7 is merged bit by bit; anything
         /// else is written whole.
         /// </summary>
         internal void SetValue(int bloc, int offset, byte[] value, int bitOffset, int bitLength, bool reverseEndian = false)
         {
-            if (value.Length > 1 || bitOffset + bitLength > 0x07)
+            if (value.Length > 1 || bitOffset + bitLength > 0x08)
             {
                 this.SetValue(bloc, offset, value, reverseEndian);
                 return;
