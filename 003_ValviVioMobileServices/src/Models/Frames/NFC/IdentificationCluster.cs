@@ -65,10 +65,12 @@ namespace ValviVio.Mobile.Services.Models.Frames.NFC
                          key = splitted[i].Substring(0, 3);
                          value = splitted[i].Substring(3);
                     }
-                    // Start and length are overwritten by every entry, so they hold the ID values
-                    // only if ID is the last entry.
-                    ProductIdStartIndex = ComputeIdStartIndex(key, content);
-                    ProductIdLength = ComputeIdLength(key, content);
+                    // Start and length are set only by the ID entry.
+                    if (key == ProductIdKey)
+                    {
+                        ProductIdStartIndex = ComputeIdStartIndex(key, content);
+                        ProductIdLength = ComputeIdLength(key, value);
+                    }
                     // A repeated key throws here.
                     localdictionary.Add(key, value);
                 }
