@@ -38,7 +38,8 @@ namespace ValviVio.Mobile.Services.Models.Frames.NFC
 
         public bool TryReadshort(out short value, int bitOffset = 0)
         {
-            value = _byteContent[0];
+            // One-byte values, such as switches and 8-bit integers, are read as that byte.
+            value = _byteContent.Length < 2 ? _byteContent[0] : BitConverter.ToInt16(new byte[] { _byteContent[0], _byteContent[1] }, 0);
             return true;
         }
 
@@ -100,7 +101,7 @@ namespace ValviVio.Mobile.Services.Models.Frames.NFC
             int mask = 0;
             if (bitIndex != 0)
             {
-                mask = lenght << bitIndex;
+                zeBase = (byte)(zeBase >> bitIndex);
             }
             for (int i = 0; i < lenght; i++)
             {
