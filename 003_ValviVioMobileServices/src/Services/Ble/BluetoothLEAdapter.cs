@@ -87,18 +87,15 @@ namespace ValviVio.Mobile.Services.Services.Ble
                 scanner.Dispose();
                 Console.WriteLine("Scan success");
 
-                // This subscription is not awaited, so paired devices may be added after the list
-                // has already been returned.
-                CrossBleAdapter.Current.GetPairedDevices().Subscribe((res) =>
+                // Paired devices are awaited here, so they are in the list before it is returned.
+                var res = await CrossBleAdapter.Current.GetPairedDevices().GetAwaiter();
+                foreach (var t in res)
                 {
-                    foreach (var t in res)
+                    if (Array.Exists(keys, d => t.Name.Contains(d)) && !_detectedDevices.Exists(d => t.Name.Equals(d.Name)))
                     {
-                        if (Array.Exists(keys, d => t.Name.Contains(d)) && !_detectedDevices.Exists(d => t.Name.Equals(d.Name)))
-                        {
-                            _detectedDevices.Add(new BleDevice { Device = t, Name = t.Name, IsFromAppaired = true });
-                        }
+                        _detectedDevices.Add(new BleDevice { Device = t, Name = t.Name, IsFromAppaired = true });
                     }
-                });
+                }
 
                 Console.WriteLine("I finally found " + _detectedDevices?.ToString() + " appaired device");
             }
