@@ -91,7 +91,7 @@ namespace ValviVio.Mobile.Services.Services.Ble.Bootloader
             // Size in whole 16-byte blocks, so it can exceed the image length when the last block
             // is padded. For example, 1000 bytes in 63 blocks gives 1008.
             this._roundedImgSize = byteList.Count * this._characSize;
-            for (var i = 0; await CollectCharacteristic() && i == 3; i++) { }
+            for (var i = 0; i < 3 && !await CollectCharacteristic(); i++) { }
 
             if (this.GattCharacteristic4 != null)
             {
