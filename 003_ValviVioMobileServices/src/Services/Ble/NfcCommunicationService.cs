@@ -51,7 +51,17 @@ namespace ValviVio.Mobile.Services.Services.Ble
 		public async Task<INfcTransaction> StartNewTransaction()
 		{
 			var nfcTransaction = new NfcTransaction(_bleMessagingService);
-			await nfcTransaction.PresentPassword();
+			// A failed password closes the session again, since the caller never gets the
+			// transaction to dispose.
+			try
+			{
+				await nfcTransaction.PresentPassword();
+			}
+			catch
+			{
+				nfcTransaction.Dispose();
+				throw;
+			}
 
 			return nfcTransaction;
 		}
@@ -195,16 +205,16 @@ namespace ValviVio.Mobile.Services.Services.Ble
 			try
 			{
 				var blocs = new List<NfcMemoryBloc>();
+				var updatedClusters = new List<ClusterBase>();
 				// A writable cluster absent from the cache is skipped rather than failing.
 				foreach (var allocation in allocations.ClusterDefinitions.Where(d => d.IsWritable).Select(d => d.ReadClusterType()))
 					if (!clonedClusters.Contains(allocation) && _clusters.ContainsKey(allocation))
 					{
 						var cluster = _clusters[allocation];
 						blocs.AddRange(cluster.GetUpdatedBlocs());
-						// Marks are cleared while the list is built, before any write happens; a
-						// write that fails later leaves those blocs unmarked and they are not
-						// resent on a retry.
-						cluster.ClearUpdatedMarks();
+						// Marks are cleared only once every bloc has been written, so a failed
+						// write leaves them marked and they are resent on a retry.
+						updatedClusters.Add(cluster);
 					}
 
 				foreach (var bloc in blocs)
@@ -213,10 +223,14 @@ namespace ValviVio.Mobile.Services.Services.Ble
 					progressionWatcher?.OneStepCompleted();
 				}
 
+				foreach (var updatedCluster in updatedClusters)
+					updatedCluster.ClearUpdatedMarks();
+
 				progressionWatcher?.MarkAsCompleted();
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 		}
 
@@ -245,9 +259,8 @@ namespace ValviVio.Mobile.Services.Services.Ble
 		}
 
 		/// <summary>
-		/// The clusters are rebuilt as plain ClusterBase, not through ClusterFactory, so the casts
-		/// to IdentificationCluster in the cached identification reads depend on what ClusterBase
-		/// actually is.
+		/// The clusters are rebuilt through ClusterFactory, so each one has the subtype matching
+		/// its cluster type, as after a read from the tag.
 		/// </summary>
 		public void SetContextFromSerialization(SerializableNfcContext context)
 		{
@@ -257,7 +270,7 @@ namespace ValviVio.Mobile.Services.Services.Ble
 			_clusters = new Dictionary<ClusterType, ClusterBase>();
 			foreach (var cluster in context.Clusters)
 			{
-				_clusters.Add(cluster.Key, new ClusterBase(cluster.Value.RawContent, cluster.Value.StartingBlock));
+				_clusters.Add(cluster.Key, ClusterFactory.Make(cluster.Key, cluster.Value.RawContent, (ushort)cluster.Value.StartingBlock));
 			}
 		}
 
