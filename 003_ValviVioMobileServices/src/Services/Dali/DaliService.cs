@@ -404,7 +404,7 @@ namespace ValviVio.Mobile.Services.Services.Dali
                     
                 CurrentMasterShortAddress = data[0];
                 CurrentMasterGroupAddress = data[1];
-                return CurrentMasterGroupAddress < 31 &&
+                return CurrentMasterShortAddress < 31 &&
                        CurrentMasterGroupAddress < 31;
             }
             catch (Exception e)
