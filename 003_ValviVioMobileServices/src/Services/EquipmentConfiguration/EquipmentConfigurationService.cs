@@ -259,7 +259,6 @@ namespace ValviVio.Mobile.Services.Services.EquipmentConfiguration
                 case "DT_8_bit_signed_integer":
                 case "DT_16_bit_signed_integer":
                 case "DT_24_bit_signed_integer":
-                case "DT_32_bit_signed_integer":
                 case "DT_16_bit_float_integer":
                 case "DT_Nitoo_Firmware":
                 case "DT_battery_infos": 
@@ -268,6 +267,14 @@ namespace ValviVio.Mobile.Services.Services.EquipmentConfiguration
                     // default or out value is used.
                     readable.TryReadshort(out shortvalue, index);
                     strValue = shortvalue.ToString();
+                    return true;
+
+                case "DT_32_bit_signed_integer":
+                    // IR payloads carry no 32-bit value and refuse it, so they keep the short read.
+                    if (!readable.TryReadUInt(out uintValue, index))
+                        goto case "DT_16_bit_signed_integer";
+                    intValue = (int)uintValue;
+                    strValue = intValue.ToString();
                     return true;
                 
                 case "DT_16_bit_float":
@@ -344,6 +351,11 @@ namespace ValviVio.Mobile.Services.Services.EquipmentConfiguration
                     return true;
 
                 case "DT_32_bit_process_time":
+                    if (!readable.TryReadUInt(out uintValue, index))
+                        goto case "DT_16_bit_process_time_mst";
+                    strValue = uintValue.ToString();
+                    return true;
+
                 case "DT_16_bit_process_time_mst":
                 case "DT_16_bit_bitmap":
                 case "DT_32_bit_process_time_dhm":
