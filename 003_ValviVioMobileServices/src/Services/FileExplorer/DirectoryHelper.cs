@@ -27,10 +27,10 @@ namespace ValviVio.Mobile.Services.Services.FileExplorer
             // Copy each subdirectory using recursion.
             foreach (var subdirectory in source.GetDirectories())
             {
-                // Nested levels are always copied without merge, even when the top level merges.
+                // Nested levels are copied with the same merge setting as the top level.
                 var name = merge ? subdirectory.Name : target.GetNonExistingSubdirectoryName(subdirectory.Name);
                 var nextTargetSubDirectory = target.CreateSubdirectory(name);
-                subdirectory.CopyTo(nextTargetSubDirectory, false);
+                subdirectory.CopyTo(nextTargetSubDirectory, merge);
             }
         }
 
