@@ -65,9 +65,9 @@ namespace ValviVio.Tests
             App.Do("tap Next");
             Assert.Equal(42, (int)App.Gateway.State["product"]["nitoo"]["31/27"]);
             App.Do("type entry1 700");
-            App.Do("type entry2 720");
+            App.Do("type entry2 724");
             App.Do("tap Next");
-            Assert.Contains("710", App.Do("tap Next"));
+            Assert.Contains("image: check.png\nLights off measurement\n710", App.Do("tap Next"));
             Assert.Equal(142, (int)App.Gateway.State["product"]["nitoo"]["31/27"]);
             Assert.Contains("Well_Calibrated.png", App.Do("tap See the results"));
 

@@ -68,7 +68,7 @@ namespace ValviVio.Mobile.Services.Services.LightCab
             LastLuminosityLevel = await SetDeviceLuminosity(LightOnMeasure);
             // The level is valid only if the device reads back exactly what was written for the
             // lights-on measure.
-            IsLuminosityLevelValid = LastLuminosityLevel == LightOnMeasure;
+            IsLuminosityLevelValid = LastLuminosityLevel == (int)((int)(LightOnMeasure / _daylightLevelFactorForDevice) * _daylightLevelFactorForDevice);
             Daylightsetpoint = await ReadDaylightSetPoint();
             return LastLuminosityLevel;
         }
