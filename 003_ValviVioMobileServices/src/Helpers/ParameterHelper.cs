@@ -119,8 +119,8 @@ namespace ValviVio.Mobile.Services.Helpers
                         var parts = d.Split('=')[1].Split(';');
                         // Spaces are stripped and the first hex byte becomes decimal text, so "0A"
                         // is compared as "10".
-                        var var = System.Convert.ToByte(parts[0].Replace(" ", string.Empty), 16).ToString();
-                        if (parameter.Value.Equals(var))
+                        var firstByte = System.Convert.ToByte(parts[0].Replace(" ", string.Empty), 16).ToString();
+                        if (parameter.Value.Equals(firstByte))
                         {
                             parts.ForEach(x => { bytesToReturn.Add(System.Convert.ToByte(x.Replace(" ", string.Empty), 16)); });
                         }
@@ -198,14 +198,14 @@ namespace ValviVio.Mobile.Services.Helpers
             var split = Regex.Matches(parameter.Value, "..").Cast<Match>().Select(m => m.Value).ToArray();
             if (split.Length == 16)
             {
-                var ggg = new byte[16];
+                var addressBytes = new byte[16];
 
                 for (var i = 0; i < split.Length; i++)
                 {
-                    ggg[i] = Convert.ToByte(split[i], 16);
+                    addressBytes[i] = Convert.ToByte(split[i], 16);
                 }
 
-                return ggg;
+                return addressBytes;
             }
             return new byte[16];
         }

@@ -131,7 +131,7 @@ namespace ValviVio.Mobile.Services.Models.Frames
             return true;
         }
 
-        public bool TryReadMagicalPercentage(out byte value, int bitOffset = 0, int bitWidth = 0)
+        public bool TryReadScaledPercentage(out byte value, int bitOffset = 0, int bitWidth = 0)
         {
             if (!this.TryReadByte(out value, bitOffset, bitWidth))
             {

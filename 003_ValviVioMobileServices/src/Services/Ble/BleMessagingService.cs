@@ -115,7 +115,7 @@ namespace ValviVio.Mobile.Services.Services.Ble
 
         public async Task WriteNitooParameter(NitooMessageParameter nitooMessageParameter, ushort value)
         {
-            await WriteNitooParameter(nitooMessageParameter, Shazam(value));
+            await WriteNitooParameter(nitooMessageParameter, ReinterpretAsShort(value));
         }
 
         /// <summary>
@@ -620,7 +620,7 @@ namespace ValviVio.Mobile.Services.Services.Ble
         /// Reinterprets the bits of a ushort as a short. For example, 65535 becomes -1 and 32768
         /// becomes -32768.
         /// </summary>
-        public short Shazam(ushort value)
+        public short ReinterpretAsShort(ushort value)
         {
             return BitConverter.ToInt16(BitConverter.GetBytes(value),0);
         }

@@ -307,7 +307,7 @@ namespace ValviVio.Mobile.Services.Services.EquipmentConfiguration
                 case "DT_8_bit_percentage":
                     if (param is CPParameter)
                     {
-                        (readable as CPPayload).TryReadMagicalPercentage(out byteValue, index, length);
+                        (readable as CPPayload).TryReadScaledPercentage(out byteValue, index, length);
                         // The byte read for a CP percentage is clamped to the parameter's Max when
                         // Max parses as an integer, so a raw 250 with Max "100" is shown as "100";
                         // without a numeric Max the raw byte is kept.

@@ -97,18 +97,18 @@ namespace ValviVio.Mobile.Services.Models.Frames.NFC
         public bool TryReadEnumValue(out byte enumValue, int lenght, int bitIndex)
         {
 
-            var zeBase = _byteContent[0];
+            var enumByte = _byteContent[0];
             int mask = 0;
             if (bitIndex != 0)
             {
-                zeBase = (byte)(zeBase >> bitIndex);
+                enumByte = (byte)(enumByte >> bitIndex);
             }
             for (int i = 0; i < lenght; i++)
             {
                 mask <<= 1;
                 mask++;
             }
-            enumValue = (byte)(zeBase & mask);
+            enumValue = (byte)(enumByte & mask);
             return true;
         }
 

@@ -217,7 +217,6 @@ namespace ValviVio.Mobile.Services.Services.Ble.Bootloader
         /// <returns></returns>
         private async Task<bool> SendImageSequence(short seqNum)
         {
-            var patatate = 0;
             var checksum = 0;
             var packetSeqNum = BitConverter.GetBytes(seqNum);
             // seqNum indexes the block list, so it must stay below byteList.Count.
@@ -228,7 +227,6 @@ namespace ValviVio.Mobile.Services.Services.Ble.Bootloader
             foreach (var b in data.Concat(isFirstPacketAfterAck).Concat(packetSeqNum).ToArray())
             {
                 checksum = checksum ^ (b & 0xFF);
-                patatate++;
             }
 
             Console.WriteLine("ack" + this._needsACK);
