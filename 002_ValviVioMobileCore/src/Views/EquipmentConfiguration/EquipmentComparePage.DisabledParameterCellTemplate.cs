@@ -29,40 +29,40 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
             internal object LoadDataTemplate()
             {
                 //ViewCell 
-                var EquipmentConfigurationPage_DisabledParamterCell = new ViewCell { AutomationId = "EquipmentConfigurationPage_DisabledParamterCell" };
+                var cell = new ViewCell { AutomationId = "EquipmentConfigurationPage_DisabledParamterCell" };
                 // Gives each cell its own name scope so cells created from this template do not
                 // share names.
-                NameScope.SetNameScope(EquipmentConfigurationPage_DisabledParamterCell, new NameScope());
+                NameScope.SetNameScope(cell, new NameScope());
                 //Grid 
-                var Grid_55901 = new Grid { Style = FindStyle("ParameterGridStyle"), Padding = new Thickness(10, 0, 10, 0), ColumnDefinitions = { new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("0.3*") } , new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("3*") }  }};
+                var grid = new Grid { Style = FindStyle("ParameterGridStyle"), Padding = new Thickness(10, 0, 10, 0), ColumnDefinitions = { new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("0.3*") } , new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("3*") }  }};
                 //StackLayout 
-                var StackLayout_55902 = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand };
+                var helpLayout = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand };
                 // Column 0 has star weight 0.3 against 3, so it gets 0.3/3.3, about 9%, of the
                 // width inside the 10-unit side padding.
-                Grid.SetColumn(StackLayout_55902, 0);
+                Grid.SetColumn(helpLayout, 0);
                 //Label 
-                var HelpIconLabel_55902 = new Label { AutomationId = "EquipmentConfigurationPage_ParameterHelp", HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.CenterAndExpand };
-                HelpIconLabel_55902.SetBinding(Label.FormattedTextProperty, new Binding("HelpIcon"));
+                var helpIconLabel = new Label { AutomationId = "EquipmentConfigurationPage_ParameterHelp", HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.CenterAndExpand };
+                helpIconLabel.SetBinding(Label.FormattedTextProperty, new Binding("HelpIcon"));
                 // When HaveDescription is false the label is hidden and cannot be tapped, so
                 // InfoCmd runs only for parameters with a description.
-                HelpIconLabel_55902.SetBinding(VisualElement.IsVisibleProperty, new Binding("HaveDescription"));
+                helpIconLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("HaveDescription"));
                 var helpTap = new TapGestureRecognizer();
                 helpTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("InfoCmd"));
-                HelpIconLabel_55902.GestureRecognizers.Add(helpTap);
-                StackLayout_55902.Children.Add(HelpIconLabel_55902);
-                Grid_55901.Children.Add(StackLayout_55902);
+                helpIconLabel.GestureRecognizers.Add(helpTap);
+                helpLayout.Children.Add(helpIconLabel);
+                grid.Children.Add(helpLayout);
                 //Button 
-                var Button_55904 = new Button();
-                Grid.SetColumn(Button_55904, 1);
-                Button_55904.SetBinding(Button.TextProperty, new Binding("Title"));
-                Button_55904.SetBinding(Button.CommandProperty, new Binding("ActionCmd"));
-                Button_55904.Style = FindStyle("PinkButtonStyle");
+                var actionButton = new Button();
+                Grid.SetColumn(actionButton, 1);
+                actionButton.SetBinding(Button.TextProperty, new Binding("Title"));
+                actionButton.SetBinding(Button.CommandProperty, new Binding("ActionCmd"));
+                actionButton.Style = FindStyle("PinkButtonStyle");
                 // A value set directly on the button outranks any WidthRequest from
                 // PinkButtonStyle.
-                Button_55904.WidthRequest = 300;
-                Grid_55901.Children.Add(Button_55904);
-                EquipmentConfigurationPage_DisabledParamterCell.View = Grid_55901;
-                return EquipmentConfigurationPage_DisabledParamterCell;
+                actionButton.WidthRequest = 300;
+                grid.Children.Add(actionButton);
+                cell.View = grid;
+                return cell;
             }
         }
     }

@@ -6,7 +6,7 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
 {
 	public partial class EquipmentConfigurationPage : ContentPage
 	{
-		private sealed partial class br
+		private sealed partial class SubMenuCellTemplate
 		{
 			internal object[] parentValues;
 

@@ -20,7 +20,7 @@ namespace ValviVio.Mobile.Core.Views.EquipmentConfiguration
             selector.DisabledParameterTemplate = new DataTemplate(CreateDisabledParameterCell);
             selector.DisabledMultipleValuesTemplate = new DataTemplate(new DisabledMultipleValuesParameterCellTemplate(this).LoadDataTemplate);
             selector.BaesTemplate = NotDisabledParamterCell;
-            SubMenuList.ItemTemplate = new DataTemplate(new br { parentValues = new object[] { this } }.LoadDataTemplate);
+            SubMenuList.ItemTemplate = new DataTemplate(new SubMenuCellTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
         }
     }
 }
