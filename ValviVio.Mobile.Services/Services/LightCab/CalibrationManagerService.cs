@@ -34,8 +34,8 @@ namespace ValviVio.Mobile.Services.Services.LightCab
             {
                 var response = await _bleMessagingService.RequestLuminosityLevel();
                 var frame = (LuminosityPayload)response.Payload;
-                frame.TryReadUshort(out ushort lighttmp);
-                return lighttmp;
+                frame.TryReadUshort(out ushort luminosity);
+                return luminosity;
             }
             catch
             {
@@ -48,8 +48,8 @@ namespace ValviVio.Mobile.Services.Services.LightCab
             try
             {
                 var scanResponse = await _bleMessagingService.Scan();
-                var tmp = (ScanMediaPayload)scanResponse.Payload;
-                ApplicationKey deviceType = tmp.Application;
+                var scanPayload = (ScanMediaPayload)scanResponse.Payload;
+                ApplicationKey deviceType = scanPayload.Application;
                 var reference = string.Empty;
                 switch (deviceType)
                 {

@@ -244,7 +244,7 @@ namespace ValviVio.Mobile.Services.Services.SmartTool
         private string GenerateNewMacAdress()
         {
             var rd = new Random();
-            var tmp = new[]
+            var macBytes = new[]
             {
                 rd.Next(0, 255).ToString("X2"),
                 rd.Next(0, 255).ToString("X2"),
@@ -254,7 +254,7 @@ namespace ValviVio.Mobile.Services.Services.SmartTool
                 rd.Next(0, 255).ToString("X2")
 
             };
-            var result = string.Join(":", tmp);
+            var result = string.Join(":", macBytes);
             return result;
         }
     }

@@ -77,11 +77,10 @@ namespace ValviVio.Mobile.Core.ViewModels.EquipmentConfiguration.ParameterConfig
         }
         private void Correct(object obj)
         {
-            var tmp2 = Value;
             // An empty value is left untouched so that Substring is never given a negative length.
             if (Value.Length > 0)
             {
-                Value = Value.Substring(0, tmp2.Length - 1);
+                Value = Value.Substring(0, Value.Length - 1);
             }
                 
         }
