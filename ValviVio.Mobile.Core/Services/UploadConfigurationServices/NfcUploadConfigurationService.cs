@@ -44,16 +44,9 @@ namespace ValviVio.Mobile.Core.Services.UploadConfigurationServices
                 // memory is sent in one pass.
                 NfcCommunicationService.UpdateClusterValue(param);
             }
-            try
-            {
-                // A failed send is passed on to the caller, since the read-back in
-                // VerifyTransferCompleted does not compare values with the sent ones.
-                await NfcCommunicationService.SendProductMemory(_nfcUploadTransaction, _isBulkUploadMode, progressionWatcher);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            // A failed send is passed on to the caller, since the read-back in
+            // VerifyTransferCompleted does not compare values with the sent ones.
+            await NfcCommunicationService.SendProductMemory(_nfcUploadTransaction, _isBulkUploadMode, progressionWatcher);
         }
 
         public override async Task<bool> VerifyTransferCompleted(List<Parameter> changedParameter, IProgressionWatcher progressionWatcher, Action<Parameter> onParameterChanged)

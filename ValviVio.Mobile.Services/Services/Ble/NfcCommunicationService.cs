@@ -202,36 +202,29 @@ namespace ValviVio.Mobile.Services.Services.Ble
 				allocations = _allocations;
 			}
 
-			try
-			{
-				var blocs = new List<NfcMemoryBloc>();
-				var updatedClusters = new List<ClusterBase>();
-				// A writable cluster absent from the cache is skipped rather than failing.
-				foreach (var allocation in allocations.ClusterDefinitions.Where(d => d.IsWritable).Select(d => d.ReadClusterType()))
-					if (!clonedClusters.Contains(allocation) && _clusters.ContainsKey(allocation))
-					{
-						var cluster = _clusters[allocation];
-						blocs.AddRange(cluster.GetUpdatedBlocs());
-						// Marks are cleared only once every bloc has been written, so a failed
-						// write leaves them marked and they are resent on a retry.
-						updatedClusters.Add(cluster);
-					}
-
-				foreach (var bloc in blocs)
+			var blocs = new List<NfcMemoryBloc>();
+			var updatedClusters = new List<ClusterBase>();
+			// A writable cluster absent from the cache is skipped rather than failing.
+			foreach (var allocation in allocations.ClusterDefinitions.Where(d => d.IsWritable).Select(d => d.ReadClusterType()))
+				if (!clonedClusters.Contains(allocation) && _clusters.ContainsKey(allocation))
 				{
-					await _bleMessagingService.WriteBlocNfc(bloc.BlocAddress, bloc.BlocContent);
-					progressionWatcher?.OneStepCompleted();
+					var cluster = _clusters[allocation];
+					blocs.AddRange(cluster.GetUpdatedBlocs());
+					// Marks are cleared only once every bloc has been written, so a failed
+					// write leaves them marked and they are resent on a retry.
+					updatedClusters.Add(cluster);
 				}
 
-				foreach (var updatedCluster in updatedClusters)
-					updatedCluster.ClearUpdatedMarks();
-
-				progressionWatcher?.MarkAsCompleted();
-			}
-			catch (Exception)
+			foreach (var bloc in blocs)
 			{
-				throw;
+				await _bleMessagingService.WriteBlocNfc(bloc.BlocAddress, bloc.BlocContent);
+				progressionWatcher?.OneStepCompleted();
 			}
+
+			foreach (var updatedCluster in updatedClusters)
+				updatedCluster.ClearUpdatedMarks();
+
+			progressionWatcher?.MarkAsCompleted();
 		}
 
 		public async Task Clone()
