@@ -67,7 +67,7 @@ namespace ValviVio.Mobile.Core.ViewModels.DirectAddressing
             {
                 SetProperty(ref _blockAddress, value);
 
-                CanSubmit = short.TryParse(BlockAddress, out _shortBlockAddress) && _shortBlockAddress < 1023 && _shortBlockAddress >= 0;
+                CanSubmit = ParseBlockAddress();
 
                 // The text is set on every keystroke; only IsToastVisible decides whether it
                 // appears.
@@ -76,6 +76,11 @@ namespace ValviVio.Mobile.Core.ViewModels.DirectAddressing
                 IsToastVisible = _shortBlockAddress > 1022;
             }
         }
+
+        /// <summary>
+        /// Parses the typed text into _shortBlockAddress; true for 0 to 1022.
+        /// </summary>
+        private bool ParseBlockAddress() => short.TryParse(BlockAddress, out _shortBlockAddress) && _shortBlockAddress < 1023 && _shortBlockAddress >= 0;
 
         public bool CanSubmit
         {
@@ -128,7 +133,7 @@ namespace ValviVio.Mobile.Core.ViewModels.DirectAddressing
             }
 
             // Re-enabled on the way out only if the address typed now is valid.
-            CanSubmit = short.TryParse(BlockAddress, out _shortBlockAddress) && _shortBlockAddress < 1023 && _shortBlockAddress >= 0;
+            CanSubmit = ParseBlockAddress();
         }
 
         /// <summary>
@@ -167,7 +172,7 @@ namespace ValviVio.Mobile.Core.ViewModels.DirectAddressing
                 }
             }
 
-            CanSubmit = short.TryParse(BlockAddress, out _shortBlockAddress) && _shortBlockAddress < 1023 && _shortBlockAddress >= 0;
+            CanSubmit = ParseBlockAddress();
         }
 
         /// <summary>
