@@ -63,6 +63,7 @@ namespace ValviVio.Mobile.Android.Services
                 var device = (global::Android.Bluetooth.BluetoothDevice)result.Device.NativeDevice;
 
                 var pin = new Java.Lang.String("123456").GetBytes("UTF8");
+                Models.BLEBroadcastReceiver.PairingAddress = device.Address;
                 device.Class.GetMethod("createBond").Invoke(device);
             }
             catch (Java.Lang.Exception e)

@@ -1,9 +1,11 @@
 using System.Linq;
 using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
+using ValviVio.Mobile.Services.Models.EquipmentConfiguration.EquipmentCluster;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper;
 using ValviVio.Mobile.Services.Models.Frames;
 using ValviVio.Mobile.Services.Models.Frames.NFC;
+using ValviVio.Mobile.Services.Services.EquipmentConfiguration;
 using Xunit;
 
 namespace ValviVio.Tests
@@ -34,6 +36,12 @@ namespace ValviVio.Tests
             var nitoo = Assert.IsType<NitooMessage>(message);
             Assert.Equal(7, nitoo.Header.CorrelationId);
             Assert.True(((NitooPayload)nitoo.Payload).TryReadUshort(out var value));
+            Assert.Equal(300, value);
+
+            // A four-byte reply holds its value after the function and extended command, whatever
+            // the function's size bits say.
+            var shortReply = (NitooMessage)MessageFactory.Create(new byte[] { 0xA7, 0x02, 0xBF, 0x00, 0xFF, 0xFF, 0xF0, 0xF1, 0x05, 0x2C, 0x01 });
+            Assert.True(((NitooPayload)shortReply.Payload).TryReadUshort(out value));
             Assert.Equal(300, value);
         }
 
@@ -68,6 +76,15 @@ namespace ValviVio.Tests
             var nfc = Assert.IsType<NfcMessage>(reply);
             Assert.Equal(3, nfc.Header.CorrelationId);
             Assert.Equal(new byte[] { 0x10, 0x20, 0x30, 0x40 }, ((NfcPayload)nfc.Payload).RawContentResult);
+        }
+
+        [Fact]
+        public void NfcMemoryFloatReadByItsWidth()
+        {
+            var equipment = new EquipmentConfigurationService(null, null, null, null, null);
+
+            Assert.True(equipment.TryReadValue(new ClusterParameter { DataType = "DT_64_bit_float" }, new NfcReadableContent(System.BitConverter.GetBytes(2.5)), out var value));
+            Assert.Equal("2.5", value);
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using ValviVio.Mobile.Services.Enums;
 using ValviVio.Mobile.Services.Enums.Frames;
 using ValviVio.Mobile.Services.Enums.Frames.NFC;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration;
+using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Nfc;
 using ValviVio.Mobile.Services.Models.EquipmentConfiguration.Serialization;
 using ValviVio.Mobile.Services.Models.Frames.NFC;
@@ -102,6 +103,31 @@ namespace ValviVio.Tests
             Assert.Equal(("80", "3232235786", "20010DB8000000000000000000000001", "1234", "Hall A", ""),
                 (read["ID_DIM_LEVEL"], read["ID_IPV4"], read["ID_IPV6"], read["ID_SIM_CODE"], read["ID_TELECO_NAME"], read["ID_ELIOT"]));
             Assert.Equal(("SN000042", "0004A3010203", ""), (read["ID_PRODUCT_SERIAL_NUMBER"], read["ID_MAC_ADDRESS"], read["ID_ELIOT_PRIMARY_KEY"]));
+        }
+
+        [Fact]
+        public void RepeatedAndUnknownParametersOfAProductAreSettled()
+        {
+            Parameter P(string name, string parent = null) => new Parameter { Name = name, Parent = parent, IfParentValue = "1" };
+            var main = new MainTitle { Name = "MAIN" };
+            main.Parameters.AddRange(new[] { P("ID_A"), P("ID_B", "ID_X"), P("ID_B", "ID_Y") });
+            main.Identifications.Add(P("ID_REF"));
+            var secondary = new SecondaryTitle { Name = "SECOND" };
+            secondary.Parameters.Add(P("ID_A"));
+            main.SecondaryTitles.Add(secondary);
+            var product = new NfcProduct { Display = new Display(), LanguageItems = new List<LanguageItem>() };
+            product.Display.MainTitles.Add(main);
+
+            product.SetAllParameters();
+            product.CheckDoubleParameters();
+            product.SetData();
+
+            // Copies in one title become one with both parents; copies in two titles stay apart.
+            Assert.Equal("ID_X&ID_Y", main.Parameters.Single(p => p.Name == "ID_B").Parent);
+            Assert.Single(secondary.Parameters);
+            // Without an EEPROM nothing has memory: the parameters are hidden, the identification has no value.
+            Assert.False(main.Parameters[0].Display);
+            Assert.Null(main.Identifications[0].Value);
         }
 
         private static EquipmentConfigurationService Equipment(FileExplorerService files, NfcCommunicationService nfc) =>

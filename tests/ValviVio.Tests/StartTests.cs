@@ -46,6 +46,11 @@ namespace ValviVio.Tests
 
             Assert.Contains("button New scan", App.Do("tap Select a gateway"));
             Assert.True((bool)App.Gateway.State["paired"]);
+            // A nearby device asking to pair on its own gets no PIN.
+            var stranger = new global::Android.Bluetooth.BluetoothDevice("00:11:22:33:44:55");
+            global::Android.App.Application.Context.SendBroadcast(new global::Android.Content.Intent(global::Android.Bluetooth.BluetoothDevice.ActionPairingRequest)
+                .PutExtra(global::Android.Bluetooth.BluetoothDevice.ExtraDevice, stranger));
+            Assert.NotEqual(global::Android.Bluetooth.Bond.Bonded, stranger.BondState);
             // Then the laser is sent off and the menu offers the gateway's tools.
             Assert.Contains("[2] • | DALI", App.Do("wait 3"));
             Assert.Contains(App.Gateway.Received, f => f.Skip(2).SequenceEqual(new byte[] { 1, 0x4D, 0, 0 }));

@@ -34,6 +34,18 @@ namespace ValviVio.Tests
 
             Assert.Contains("The gateway firmware is updated.", screen);
             Assert.Equal(image, App.Gateway.OtaImage);
+
+            // A second update in the same session ends only once its image is written.
+            var second = image.Reverse().ToArray();
+            File.WriteAllBytes(Path.Combine(App.Library, "flash_1_2_4.bin"), second);
+            App.Do("tap Close");
+            App.Do("wait 1");
+            App.Do("tap Start the pairing");
+            App.Do("pick GatewayFoundPage_GatewayListView 0");
+            Assert.Contains("Firmware version 1.2.4", App.Do("tap Select a gateway"));
+            for (var step = 0; step < 4; step++) screen = App.Do("tap Next");
+            for (var s = 0; s < 25 && !screen.Contains("The gateway firmware is updated."); s++) screen = App.Do("wait 1");
+            Assert.Equal(second, App.Gateway.OtaImage);
         }
 
         [Fact]

@@ -405,6 +405,9 @@ namespace ValviVio.Mobile.Core.ViewModels.Bootloader
             }
 
 
+            // The service is shared, so an earlier update's progress and end are cleared first.
+            _bootloaderService.Progress = 0;
+            _bootloaderService.IsFinished = false;
             // The timer fires on a worker thread. It copies the service's progress into the view
             // and advances the step when the service reports it has finished.
             _aTimer=new System.Timers.Timer();
@@ -424,17 +427,24 @@ namespace ValviVio.Mobile.Core.ViewModels.Bootloader
             await Task.Delay(2000);
 
             var result = await _bootloaderService.WriteMemoryAsync(lstArray,binLength);
+            // Stopped before a retry starts a timer of its own.
+            _aTimer.Stop();
             if (result)
             {
-                _currentStep++;
-                SetStep(_bootloaderSteps[_currentStep]);
+                // The timer may have reached the finish step already.
+                lock (_bootloaderSteps)
+                {
+                    if (IsUpload)
+                    {
+                        _currentStep++;
+                        SetStep(_bootloaderSteps[_currentStep]);
+                    }
+                }
             }
             else
             {
                 await ShowMessageError();
             }
-
-            _aTimer.Stop();
 
         }
 
@@ -451,11 +461,14 @@ namespace ValviVio.Mobile.Core.ViewModels.Bootloader
                 ProgressBarValue = _bootloaderService.Progress;
             }
 
-            if (_bootloaderService.IsFinished)
+            lock (_bootloaderSteps)
             {
-                _currentStep++;
-                SetStep(_bootloaderSteps[_currentStep]);
-                _aTimer.Stop();
+                if (_bootloaderService.IsFinished && IsUpload)
+                {
+                    _currentStep++;
+                    SetStep(_bootloaderSteps[_currentStep]);
+                    _aTimer.Stop();
+                }
             }
         }
     }

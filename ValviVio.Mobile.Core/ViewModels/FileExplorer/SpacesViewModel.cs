@@ -14,8 +14,8 @@ using ValviVio.Mobile.Services.Models.FileExplorer;
 namespace ValviVio.Mobile.Core.ViewModels.FileExplorer
 {
     /// <summary>
-    /// Space level; opening a space shows its content. The base is given the SpaceContent depth,
-    /// the same as SpaceContentViewModel.
+    /// Space level; opening a space shows its content. The base is given the Space depth, the
+    /// same as SpaceContentViewModel.
     /// </summary>
     public class SpacesViewModel : FileExplorerViewModel
     {

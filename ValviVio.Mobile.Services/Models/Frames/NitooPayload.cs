@@ -139,9 +139,8 @@ namespace ValviVio.Mobile.Services.Models.Frames
         private bool _commandHasbeenSet;
 
         /// <summary>
-        /// Returns false with zero on an error reply. Replies shorter than five bytes take the two
-        /// bytes ending at the length given by the size bits of the first byte; longer ones take
-        /// bytes 4 and 5.
+        /// Returns false with zero on an error reply. Replies shorter than five bytes take bytes 2
+        /// and 3, after the function and extended command; longer ones take bytes 4 and 5.
         /// </summary>
         public bool TryReadUshort(out ushort value, int bitOffset = 0)
         {
@@ -151,12 +150,9 @@ namespace ValviVio.Mobile.Services.Models.Frames
                  value= 0;
                  return false;
             }
-            var payloadLength = GetPayloadLength();
-            // The short form indexes through GetPayloadLength, so a size code of 0x00 reads index
-            // -1 and throws.
             if (_payload.Length < 5)
             {
-                value= BitConverter.ToUInt16(new []{_payload[payloadLength - 1] , _payload[payloadLength]},0);
+                value= BitConverter.ToUInt16(new []{_payload[2] , _payload[3]},0);
             }
             else
             {

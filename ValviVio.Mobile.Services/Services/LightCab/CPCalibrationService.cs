@@ -96,7 +96,7 @@ namespace ValviVio.Mobile.Services.Services.LightCab
             {
                 Console.WriteLine("No response on write CP");
             }
-            return true;
+            return false;
         }
 
         public override async Task SendLightOffSettings() => await Task.FromResult(0);

@@ -170,10 +170,10 @@ namespace ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper
             product.AllParameters = parameters;
         }
         /// <summary>
-        /// For each name that occurs more than once, finds the title holding its first copies,
-        /// drops the first one and gives the survivor the combined Parent and IfParentValue joined
-        /// with "&amp;". Example: parents "A" and "B" with values "1" and "2" become "A&amp;B" and
-        /// "1&amp;2".
+        /// For each name that occurs more than once, finds the first title holding two or more of
+        /// its copies, drops the first one and gives the survivor the combined Parent and
+        /// IfParentValue joined with "&amp;". Example: parents "A" and "B" with values "1" and "2"
+        /// become "A&amp;B" and "1&amp;2".
         /// </summary>
         public static void CheckDoubleParameters(this Product product)
         {
@@ -187,9 +187,9 @@ namespace ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper
                     if (string.IsNullOrEmpty(parentName))
                     {
                         // FindAll only looks within one title, so copies spread across different
-                        // titles are not counted here.
+                        // titles are not merged; only a title holding two or more is taken.
                         parameters = mt.Parameters.FindAll(p => p.Name.Equals(_));
-                        if (parameters.Count > 0)
+                        if (parameters.Count > 1)
                         {
                             parentName = mt.Name;
                         }
@@ -200,14 +200,14 @@ namespace ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper
                         if (string.IsNullOrEmpty(parentName))
                         {
                             parameters = st.Parameters.FindAll(p => p.Name.Equals(_));
-                            if (parameters.Count > 0)
+                            if (parameters.Count > 1)
                             {
                                 parentName = st.Name;
                             }
                         }
                     });
                 });
-                if (parameters.Count > 0)
+                if (parameters.Count > 1)
                 {
                     var newIfParentValueList = new List<string>();
                     var newParentList = new List<string>();
@@ -222,8 +222,7 @@ namespace ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper
                     {
                         if (mt.Name.Equals(parentName))
                         {
-                            // Removes the first copy; if only one copy sits in this title, the
-                            // following Find returns null.
+                            // Removes the first copy; the title holds at least one more.
                             mt.Parameters.Remove(parameters.First());
                             mt.Parameters.Find(p => p.Name.Equals(_)).Parent = newParent;
                             mt.Parameters.Find(p => p.Name.Equals(_)).IfParentValue = newIfParentValue;
@@ -459,7 +458,7 @@ namespace ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper
                 });
                 mt.Identifications.ForEach(p =>
                 {
-                    var parameter = product.Eeprom.Clusters.Identification?.IdentificationClusterParameters.Find(x => x.Name.Equals(p.Name));
+                    var parameter = product.Eeprom?.Clusters.Identification?.IdentificationClusterParameters.Find(x => x.Name.Equals(p.Name));
                     p.DataType = DataType.Identification;
                     p.Value = parameter?.DefaultValue;
                     p.Settable = false;
@@ -481,7 +480,7 @@ namespace ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper
                     });
                     st.Identifications.ForEach(p =>
                     {
-                        var parameter = product.Eeprom.Clusters.Identification?.IdentificationClusterParameters.Find(x => x.Name.Equals(p.Name));
+                        var parameter = product.Eeprom?.Clusters.Identification?.IdentificationClusterParameters.Find(x => x.Name.Equals(p.Name));
                         p.DataType = DataType.Identification;
                         p.Value = parameter?.DefaultValue;
                         p.Settable = false;
@@ -491,12 +490,17 @@ namespace ValviVio.Mobile.Services.Models.EquipmentConfiguration.Helper
         }
 
         /// <summary>
-        /// Assumes every displayed NFC parameter exists in the clusters; a missing name leaves
-        /// clusterParameter null and the next line throws.
+        /// A displayed NFC parameter missing from the clusters has no memory to read or write, so it
+        /// is hidden, as the CP variant does.
         /// </summary>
         private static void SetParameterDataFromNfc(Parameter p, NfcProduct product, List<ClusterParameter> clusterParameters)
         {
             var clusterParameter = clusterParameters.Find(x => x.Name.Equals(p.Name));
+            if (clusterParameter == null)
+            {
+                p.Display = false;
+                return;
+            }
             p.Unit = clusterParameter.Units;
             p.Value = clusterParameter.DefaultValue;
             p.Dataset = clusterParameter.ValueSet;

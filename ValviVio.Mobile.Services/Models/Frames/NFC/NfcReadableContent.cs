@@ -44,14 +44,14 @@ namespace ValviVio.Mobile.Services.Models.Frames.NFC
         }
 
         /// <summary>
-        /// A buffer shorter than four bytes makes the conversion throw; that case is reported as
-        /// false with a value of zero.
+        /// Eight bytes are a 64-bit float. A buffer shorter than four bytes makes the conversion
+        /// throw; that case is reported as false with a value of zero.
         /// </summary>
         public bool TryReadFloat32(out float floatValue, int bitOffset = 0)
         {
             try
             {
-                floatValue = BitConverter.ToSingle(_byteContent, 0);
+                floatValue = _byteContent.Length == 8 ? (float)BitConverter.ToDouble(_byteContent, 0) : BitConverter.ToSingle(_byteContent, 0);
                 return true;
             }
             catch (Exception)
