@@ -314,25 +314,6 @@ namespace ValviVio.Mobile.Services.Models.Frames
             return BitConverter.GetBytes(value);
         }
 
-        /// <summary>
-        /// Maps the top two bits of the first byte to a length: 0x00, 0x40, 0x80, 0xC0 give 0, 1,
-        /// 3, 7.
-        /// </summary>
-        private int GetPayloadLength()
-        {
-            switch (_payload[0] & SizeMask)
-            {
-                case 0x00:
-                    return 0;
-                case 0x40:
-                    return 1;
-                case 0x80:
-                    return 3;
-                case 0xC0:
-                    return 7;
-            }
-            return 0;
-        }
         public const short TypeParameterNumber = 0x0100;
         public const short FirmwareParameterNumber = 0x0103;
         public const short Type2ParameterNumber = 0x0200;
